@@ -1,0 +1,39 @@
+#region
+
+using ShmupEngineLib.action;
+using ShmupEngineLib.action.parameters;
+using ShmupEngineLib.action.template;
+
+#endregion
+
+namespace Redshift.action.template
+{
+	/// <summary>
+	/// Builds a new AimAction for each request, with the duration taken from the named parameters
+	/// given.
+	/// </summary>
+	public sealed class AimActionTemplate : IActionTemplate
+	{
+		private readonly IActionParam durationParam;
+
+		#region Constructors
+
+		public AimActionTemplate(IActionParam durationParam)
+		{
+			this.durationParam = durationParam;
+		}
+
+		#endregion
+
+		#region Methods
+
+		public AAction GetInstance(params NamedParamAssignment[] namedParamAssignments)
+		{
+			var aa = new AimAction();
+			aa.Initialize(durationParam.EvaluateNamedParam(namedParamAssignments));
+			return aa;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,53 @@
+namespace Redshift.assets {
+/// <summary>
+/// NumIDs is last so it equals the number of sprites; keep new IDs above it. N_0 to N_9 are
+/// consecutive, so a digit d maps to N_0 + d.
+/// </summary>
+public enum SpriteID {
+    BULLET_PSMALL,
+    BULLET_PWIDE,
+    BULLET_SMALL,
+    BULLET_TEAR,
+    BULLET_WIDE,
+    BUTTON_A,
+    ENEMY_BIG,
+    ENEMY_HUGE,
+    ENEMY_SMALL,
+    ENEMY_WIDE,
+    FILL_BLACK_N,
+    FILL_BLACK_W,
+    LOGO_SMALL,
+    N_0,
+    N_1,
+    N_2,
+    N_3,
+    N_4,
+    N_5,
+    N_6,
+    N_7,
+    N_8,
+    N_9,
+    PARTICLE_BACKGROUND,
+    PARTICLE_DAMAGE,
+    PARTICLE_DEATH,
+    PLAYER_REDSHIFT_AURA,
+    PLAYER_SHIP,
+    PLAYER_SHIP_TILT,
+    PLAYER_SHIP_HITDISP,
+    START,
+    UI_BAR_HD,
+    UI_BAR_SD,
+    UI_HISCORE,
+    UI_LEVEL,
+    UI_LIFE,
+    UI_LIFEPIP,
+    UI_REDSHIFT,
+    UI_REDSHIFT_BAR_BORDER,
+    UI_REDSHIFT_BAR_FILL,
+    UI_SCORE,
+    WARNING,
+	STAGE_OVER,
+	STAGE_OVER_GLOW,
+    NumIDs
+}
+}

@@ -1,0 +1,25 @@
+using System;
+using ShmupEngineLib.action.parameters;
+using ShmupEngineLib.action.template;
+
+namespace ShmupEngineLib.action.parsing
+{
+    /// <summary>
+    /// Handles pCharge(pattern, radius). Both arguments are required.
+    /// </summary>
+    public sealed class PlayerChargeParser : ITemplateParser
+    {
+        public String ActionID
+        {
+            get { return "pCharge"; }
+        }
+
+        public IActionTemplate Parse(ActionTemplateParser parser, params string[] vars)
+        {
+            IActionParam pattern = ActionParamParser.Instance.GetNumberFromText(vars[0]);
+            IActionParam radius = ActionParamParser.Instance.GetNumberFromText(vars[1]);
+
+            return new PlayerChargeActionTemplate(pattern,radius);
+        }
+    }
+}

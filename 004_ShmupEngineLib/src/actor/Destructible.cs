@@ -1,0 +1,121 @@
+using Microsoft.Xna.Framework;
+
+namespace ShmupEngineLib.actor
+{
+    /// <summary>
+    /// Adds damage exchange and circle hit tests to Actor. dmg is the damage this object deals, and
+    /// dt is the health it has left.
+    /// </summary>
+    public abstract class Destructible : Actor
+    {
+        // Damage before dying
+        private double dmg;
+        // Damage this object inflicts
+        private double dt;
+        protected HitCircle[] hitCircles;
+        
+        public double Damage
+        {
+            set
+            {
+                dmg = value;
+            }
+            get
+            {
+                return dmg;
+            }
+        }
+
+        public double DamageThreshold
+        {
+            set
+            {
+                dt = value;
+            }
+            get
+            {
+                return dt;
+            }
+        }
+
+        /// <summary>
+        /// Stops at the first overlapping circle pair, so each call applies damage to each side at
+        /// most once. Both objects need their hit circles set.
+        /// </summary>
+        public bool HitTest(Destructible other)
+        {
+            foreach (HitCircle hct in hitCircles)
+            {
+                foreach (HitCircle hco in other.hitCircles)
+                {
+                    var posThis = GetScaledAbsolutePos(hct, this);
+                    var posOther = GetScaledAbsolutePos(hco, other);
+                    if (HitTest(posThis, hct.Radius* ModelSettings.Instance.Scale,
+                        posOther,hco.Radius*
+                        ModelSettings.Instance.Scale))
+                    {
+                        // Damage is applied both ways. Both objects can die from the same hit, and
+                        // a zero-damage hit triggers no DamageEffect.
+                        dt -= other.dmg;
+                        if (dt <= 0)
+                        {
+
+                            DeathEffect();
+                        }
+                        else if (other.dmg > 0)
+                        {
+                            DamageEffect();
+                        }
+                        other.dt -= dmg;
+                        if (other.dt <= 0)
+                        {
+                            other.DeathEffect();
+                        }
+                        else if (dmg > 0)
+                        {
+                            other.DamageEffect();
+                        }
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        protected abstract void DeathEffect();
+
+        public void SetHitCircles(params HitCircle[] hitCircles)
+        {
+            this.hitCircles = hitCircles;
+        } 
+
+        protected Vector2 GetScaledAbsolutePos(HitCircle hitCircle, Destructible origin)
+        {
+            if (hitCircle.Position.Equals(Vector2.Zero))
+            {
+                return origin.Position;
+            }
+            // The offset is scaled, then rotated by the owner's direction, then added to the
+            // owner's position.
+            return origin.Position +Vector2.Transform(hitCircle.Position*ModelSettings.Instance.Scale,
+                  Matrix.CreateRotationZ(origin.Direction)); 
+        }
+
+
+        protected virtual bool HitTest(Vector2 pos1, double r1, Vector2 pos2, double r2)
+        {
+            double xDiff = pos1.X - pos2.X;
+            double yDiff = pos1.Y - pos2.Y;
+            double rSum = r1 + r2;
+            double xSquared = xDiff * xDiff;
+            double ySquared = yDiff * yDiff;
+            double rSquared = rSum * rSum;
+            double lineLengthSquared = xSquared + ySquared;
+            // The comparison uses squared distances to avoid a square root. Circles that only
+            // touch do not count as a hit.
+            return lineLengthSquared < rSquared;
+        }
+        
+        protected virtual void DamageEffect(){}
+    }
+}
