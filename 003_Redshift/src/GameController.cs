@@ -7,7 +7,6 @@ using ShmupEngineLib.action.parameters;
 using ShmupEngineLib.action.parsing;
 using ShmupEngineLib.action.template;
 using ShmupEngineLib.actor;
-using ShmupEngineLib.actor.boss;
 using TextReaderLib;
 using Redshift.action;
 using Redshift.action.parsing;

@@ -69,6 +69,12 @@ namespace Redshift.actor {
         public void Kill() {
             lifespan = 0;
         }
+
+        /// <summary>
+        /// Particles are effects themselves and are never hit-tested, so dying shows nothing more.
+        /// </summary>
+        protected override void DeathEffect() {
+        }
     }
 
 }

@@ -80,7 +80,7 @@ namespace Redshift.actor
 				{
 					return;
 				}
-				var color = new Color(255, Color.G, Color.B, (byte) alpha);
+				var color = new Color(255, Color.G, Color.B, alpha);
 
 				batch.Draw(spritesheet, posList[i], sourceRect, color, Direction, orig, Scale, SpriteEffects.None, 0);
 			}

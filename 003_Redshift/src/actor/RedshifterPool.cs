@@ -1,5 +1,4 @@
 using ShmupEngineLib.pooling;
-using ShmupUtils.sys;
 using ShmupEngineLib;
 using Microsoft.Xna.Framework.Graphics;
 

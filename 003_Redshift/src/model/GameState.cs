@@ -2,7 +2,6 @@ using ShmupEngineLib;
 using ShmupEngineLib.action;
 using ShmupEngineLib.action.template;
 using ShmupEngineLib.display;
-using ShmupEngineLib.translation;
 using Redshift.assets;
 using Redshift.model.display;
 using Redshift.model.menu;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ShmupEngineLib.action;
-using ShmupEngineLib.bullets;
 using ShmupEngineLib.pooling;
 
 namespace ShmupEngineLib.display

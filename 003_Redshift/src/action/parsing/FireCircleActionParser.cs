@@ -19,9 +19,8 @@ namespace Redshift.action.parsing
 		}
 
 		/// <summary>
-		/// Expects nine arguments in this fixed order: sprite, bullet action, count, direction, x,
-		/// y, velocity, velocity change, direction change. Fewer than nine makes vars indexing
-		/// throw.
+		/// Expects nine arguments in this fixed order: sprite, bullet action, x, y, velocity,
+		/// direction, count, fire delay, clockwise. Fewer than nine makes vars indexing throw.
 		/// </summary>
 		public IActionTemplate Parse(ActionTemplateParser parser, params string[] vars)
 		{
@@ -31,18 +30,17 @@ namespace Redshift.action.parsing
 			IActionParam spriteIDParam = ActionParamParser.Instance.GetStringFromText(vars[0]);
 			IActionParam actionParam = ActionParamParser.Instance.GetStringFromText(vars[1]);
 
-			IActionParam numParam = ActionParamParser.Instance.GetNumberFromText(vars[2]);
-			IActionParam directionParam = ActionParamParser.Instance.GetNumberFromText(vars[3]);
+			IActionParam xParam = ActionParamParser.Instance.GetNumberFromText(vars[2]);
+			IActionParam yParam = ActionParamParser.Instance.GetNumberFromText(vars[3]);
 
-			IActionParam xParam = ActionParamParser.Instance.GetNumberFromText(vars[4]);
-			IActionParam yParam = ActionParamParser.Instance.GetNumberFromText(vars[5]);
+			IActionParam velocityParam = ActionParamParser.Instance.GetNumberFromText(vars[4]);
+			IActionParam directionParam = ActionParamParser.Instance.GetNumberFromText(vars[5]);
 
-			IActionParam velocityParam = ActionParamParser.Instance.GetNumberFromText(vars[6]);
+			IActionParam numParam = ActionParamParser.Instance.GetNumberFromText(vars[6]);
+			IActionParam fireDelayParam = ActionParamParser.Instance.GetNumberFromText(vars[7]);
+			IActionParam fireClockwiseParam = ActionParamParser.Instance.GetNumberFromText(vars[8]);
 
-			IActionParam dVelocityParam = ActionParamParser.Instance.GetNumberFromText(vars[7]);
-			IActionParam dDirectionParam = ActionParamParser.Instance.GetNumberFromText(vars[8]);
-
-			return new FireCircleActionTemplate(parser, spriteIDParam, actionParam, numParam, directionParam, xParam, yParam, velocityParam, dVelocityParam, dDirectionParam);
+			return new FireCircleActionTemplate(parser, spriteIDParam, actionParam, xParam, yParam, velocityParam, directionParam, numParam, fireDelayParam, fireClockwiseParam);
 
 		}
 

@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using ShmupEngineLib;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
@@ -23,7 +24,7 @@ namespace Redshift.model.menu
 
 		private bool inactive = true;
 
-		protected GameMenu(string menuTitle, MenuItem[] menuItems)
+		protected GameMenu(string menuTitle, params MenuItem[] menuItems)
 		{
 			this.menuTitle = menuTitle;
 			this.menuItems = menuItems;
@@ -47,7 +48,7 @@ namespace Redshift.model.menu
 			}
 		}
 
-		protected GameMenu(Vector2 positionOffset, string menuTitle, MenuItem[] menuItems)
+		protected GameMenu(Vector2 positionOffset, string menuTitle, params MenuItem[] menuItems)
 			: this(menuTitle, menuItems)
 		{
 			position += positionOffset;

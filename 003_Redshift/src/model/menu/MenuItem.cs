@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using ShmupEngineLib;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Redshift.model.menu

@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using ShmupEngineLib;
 using Redshift.assets;
 using Microsoft.Xna.Framework.Input;
 namespace Redshift.model.menu

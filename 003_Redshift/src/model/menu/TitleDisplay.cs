@@ -1,6 +1,5 @@
 using System;
 using ShmupEngineLib.pooling;
-using ShmupUtils.sys;
 using Redshift.actor;
 using Redshift.assets;
 using Microsoft.Xna.Framework;

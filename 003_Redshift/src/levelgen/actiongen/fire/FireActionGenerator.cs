@@ -2,7 +2,6 @@
 
 using Microsoft.Xna.Framework;
 using Redshift.levelgen.actionpattern.fire;
-using ShmupEngineLib.action.ops;
 using ShmupEngineLib.action.parameters;
 using ShmupEngineLib.action.template;
 

@@ -3,9 +3,7 @@
 using Redshift.action;
 using Redshift.actor;
 using Redshift.assets;
-using Redshift.levelgen.map;
 using ShmupEngineLib.action;
-using ShmupEngineLib.action.ops;
 using ShmupEngineLib.action.parameters;
 using ShmupEngineLib.action.parsing;
 using ShmupEngineLib.action.template;

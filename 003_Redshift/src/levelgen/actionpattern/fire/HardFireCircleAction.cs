@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 
 using ShmupEngineLib.action;
 using ShmupEngineLib.action.template;
-using ShmupEngineLib.action.interpreter;
 
 using Redshift.assets;
 using Redshift.actor;
