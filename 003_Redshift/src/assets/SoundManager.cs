@@ -11,12 +11,6 @@ namespace Redshift.assets
 	/// </summary>
 	public sealed class SoundManager
 	{
-        /// <summary>
-        /// Determines how much audio data is read from the wave bank for streaming.
-        /// </summary>
-        private const short streamingPacketSize = 32;
-
-
         #region Singleton Pattern
 
 
@@ -109,9 +103,8 @@ namespace Redshift.assets
         {
 			engine = new AudioEngine("Content\\Sound\\Redshift.xgs");
 			bgmSoundBank = new SoundBank(engine, "Content\\Sound\\BGM Sound Bank.xsb");
-			// Music is streamed from the wave bank with the packet size above, while the effect
-			// bank is loaded whole.
-			bgmWaveBank = new WaveBank(engine, "Content\\Sound\\BGM Wave Bank.xwb", 0, streamingPacketSize);
+			// Both wave banks are loaded whole: MonoGame cannot play a streaming XACT wave bank.
+			bgmWaveBank = new WaveBank(engine, "Content\\Sound\\BGM Wave Bank.xwb");
 			seSoundBank = new SoundBank(engine, "Content\\Sound\\SE Sound Bank.xsb");
 			seWaveBank = new WaveBank(engine, "Content\\Sound\\SE Wave Bank.xwb");
 			engine.Update();
