@@ -1,0 +1,452 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.GamerServices;
+using Redshift.actor;
+using Redshift.assets;
+using Redshift.model;
+using Redshift.model.menu;
+using Redshift.model.stage;
+using Redshift.model.stage.hud;
+using ShmupEngineLib;
+using ShmupEngineLib.action;
+using ShmupEngineLib.action.template;
+using Xunit;
+
+namespace Redshift.Tests
+{
+    /// <summary>
+    /// One test a job, through the game that GameRun starts as Program does and drives with its
+    /// pad. The tests share the one game, so they run in the order of their names.
+    /// </summary>
+    [Collection("game")]
+    [TestCaseOrderer("Redshift.Tests.ByName", "Redshift.Tests")]
+    public class GameTests
+    {
+        private readonly GameRun run;
+
+        public GameTests(GameRun run) { this.run = run; }
+
+        private static int Stage { get { return (int)GameRun.Field(GameState.Instance, "currentStage"); } }
+
+        private static SoundID Music { get { return (SoundID)GameRun.Field(SoundManager.Instance, "lastBGMSoundID"); } }
+
+        [Fact]
+        public void Job00_LoadContentGivesEverySpriteItsBoundsAndParsesTheTutorial()
+        {
+            for (SpriteID id = 0; id < SpriteID.NumIDs; id++)
+                Assert.False(SpriteManager.Instance.GetSpriteSize(id).IsEmpty, id.ToString());
+            IActionTemplate[] stages = (IActionTemplate[])GameRun.Field(GameState.Instance, "stageActionTemplates");
+            Assert.IsType<ActionSequenceTemplate>(Assert.Single(stages));
+        }
+
+        [Fact]
+        public void Job01_TitleSelectsThePlayerAndLoadsTheSave()
+        {
+            Assert.Equal("PlayerSelect", run.State);
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                foreach (bool f in run.Tap(GameRun.Y)) yield return f;
+                Assert.Equal(PlayerIndex.One, GameState.Instance.GetAdapter().CurrentPlayer);
+                foreach (bool f in run.Until(() => run.State == "MainMenu")) yield return f;
+                Assert.False(SaveData.Instance.LoadRequested);
+            }
+        }
+
+        [Fact]
+        public void Job02_TrialMenuMovesWithTheDPadAndFiresOnRelease()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                Assert.IsType<TrialMainMenu>(GameRun.Field(GameState.Instance, "mainMenu"));
+                foreach (bool f in run.Choose(4)) yield return f;
+                Assert.Equal("Credits", run.State);
+                foreach (bool f in run.Tap(GameRun.B)) yield return f;
+                foreach (bool f in run.Tap(GameRun.Up)) yield return f;
+                run.Button(GameRun.A, true);
+                foreach (bool f in run.Frames(5)) yield return f;
+                Assert.Equal("MainMenu", run.State);
+                run.Button(GameRun.A, false);
+                foreach (bool f in run.Frames(3)) yield return f;
+                Assert.Equal("PurchaseSplash", run.State);
+                int[] stages = { 50, 100, 350 };
+                for (int item = 1; item <= 3; item++)
+                {
+                    foreach (bool f in run.ToMainMenu()) yield return f;
+                    foreach (bool f in run.Choose(item)) yield return f;
+                    Assert.Equal("ControlsSplash", run.State);
+                    Assert.Equal(stages[item - 1], GameRun.Field(GameRun.Field(GameState.Instance, "controlsSplashDisplay"), "trialLevel"));
+                }
+            }
+        }
+
+        [Fact]
+        public void Job03_TutorialRunsToStageOverAndStartsStageOne()
+        {
+            run.Speed = 4;
+            run.Play(Steps(), 300);
+
+            IEnumerable<bool> Steps()
+            {
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                foreach (bool f in run.Choose(0)) yield return f;
+                Assert.Equal(0, Stage);
+                int[] buttons = { GameRun.A, GameRun.B, GameRun.RightShoulder };
+                for (int i = 0; run.State != "StageOver" && run.State != "StageTransition"; i++)
+                {
+                    Assert.Equal("StagePlay", run.State);
+                    Assert.True(i < 20000, "the tutorial did not end");
+                    int phase = i % 200;
+                    run.Axis(GameRun.LeftX, phase < 20 ? -1 : phase < 40 ? 1 : 0);
+                    run.Axis(GameRun.RightTrigger, phase >= 40 && phase < 60 ? 1 : -1);
+                    for (int b = 0; b < buttons.Length; b++)
+                        run.Button(buttons[b], phase >= 60 + 40 * b && phase < 80 + 40 * b);
+                    yield return true;
+                }
+                run.Release();
+                foreach (bool f in run.Until(() => run.State == "StagePlay")) yield return f;
+                Assert.Equal(1, Stage);
+                Assert.True(SaveData.Instance.TutorialPlayed);
+                foreach (bool f in run.Until(() => !SaveData.Instance.SaveRequested)) yield return f;
+                Assert.Equal(1, File.ReadAllBytes(GameRun.SaveFile)[0]);
+            }
+        }
+
+        [Fact]
+        public void Job04_GeneratedStagePlaysToItsBossThenThePurchaseSplash()
+        {
+            bool enemies = false, enemyBullets = false, playerBullets = false, moved = false, redshift = false,
+                bomb = false, recharged = false;
+            run.Speed = 4;
+            run.Play(Steps(), 900);
+
+            IEnumerable<bool> Steps()
+            {
+                GameState.Instance.InitStage();
+                GameState.Instance.StartStage(1);
+                StageModel model = (StageModel)GameRun.Field(GameState.Instance, "stageModel");
+                Assert.Equal(SoundID.STAGE_1, Music);
+                float startX = ModelSettings.Instance.PlayerPosition.X;
+                double charge = 1;
+                for (int i = 0; run.State != "StageBoss"; i++)
+                {
+                    Assert.True(i < 20000, "the boss did not come");
+                    foreach (bool f in run.ContinueIfOver()) yield return f;
+                    run.Button(GameRun.A, i % 30 != 0);
+                    run.Steer(i);
+                    run.Axis(GameRun.RightTrigger, i > 30 && i < 40 ? 1 : -1);
+                    run.Button(GameRun.RightShoulder, i > 400 && i < 430);
+                    enemies |= (int)GameRun.Field(ActorPool.Instance.EnemyUnitPool, "numLive") > 0;
+                    enemyBullets |= (int)GameRun.Field(ActorPool.Instance.EnemyBulletPool, "numLive") > 0;
+                    playerBullets |= (int)GameRun.Field(ActorPool.Instance.PlayerBulletPool, "numLive") > 0;
+                    moved |= ModelSettings.Instance.PlayerPosition.X != startX;
+                    bomb |= model.Player.BombDeployed;
+                    redshift |= i > 401 && i < 430 && ModelSettings.Instance.PlayerCharge < charge;
+                    recharged |= bomb && ModelSettings.Instance.PlayerCharge > charge;
+                    charge = ModelSettings.Instance.PlayerCharge;
+                    yield return true;
+                }
+                Assert.True(enemies && enemyBullets, "enemies spawn and fire");
+                Assert.True(moved && playerBullets, "the player moves and shoots");
+                Assert.True(redshift && bomb && recharged, "the player redshifts, bombs and charges");
+                Assert.True(ModelSettings.Instance.PlayerScore > 0);
+
+                BossLifeDisplay bar = (BossLifeDisplay)GameRun.Field(GameState.Instance, "bossLifeDisplay");
+                EnemyBossUnit boss = bar.BossUnit;
+                Assert.NotNull(GameRun.Field(boss, "warning"));
+                Assert.Equal(SoundID.BOSS_1, Music);
+                double life = boss.DamageThreshold;
+                for (int i = 0; boss.DamageThreshold == life || i < 300; i++)
+                {
+                    Assert.True(i < 5000, "the boss took no damage");
+                    foreach (bool f in run.ContinueIfOver()) yield return f;
+                    run.Button(GameRun.A, i % 30 != 0);
+                    run.Steer(i);
+                    yield return true;
+                }
+
+                // A steering loop can't outlast every phase of the boss, so the test leaves it its
+                // last few points; the player's shots take them and the boss dies as it would.
+                GameRun.SetField(boss, "stage", boss.NumStages - 1);
+                boss.DamageThreshold = 3;
+                for (int i = 0; run.State != "PurchaseSplash"; i++)
+                {
+                    Assert.True(i < 5000, "the boss did not die");
+                    foreach (bool f in run.ContinueIfOver()) yield return f;
+                    run.Button(GameRun.A, i % 30 != 0);
+                    run.Axis(GameRun.LeftX, System.Math.Sign(640 - ModelSettings.Instance.PlayerPosition.X) * 0.5f);
+                    yield return true;
+                }
+                run.Release();
+                Assert.Equal(1, Stage);
+                foreach (bool f in run.Tap(GameRun.B)) yield return f;
+                Assert.Equal("MainMenu", run.State);
+            }
+        }
+
+        [Fact]
+        public void Job05_PauseResumesTogglesTheHudAndQuits()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                GameState.Instance.InitStage();
+                GameState.Instance.StartStage(2);
+                foreach (bool f in run.Frames(5)) yield return f;
+                foreach (bool f in run.Tap(GameRun.Start)) yield return f;
+                Assert.Equal("StagePause", run.State);
+                foreach (bool f in run.Choose(0)) yield return f;
+                Assert.Equal("StagePlay", run.State);
+
+                foreach (bool f in run.Tap(GameRun.Back)) yield return f;
+                bool safeArea = SaveData.Instance.UseSafeArea;
+                object hud = GameRun.Field(GameState.Instance, "stageHUD");
+                foreach (bool f in run.Choose(1)) yield return f;
+                Assert.Equal(!safeArea, SaveData.Instance.UseSafeArea);
+                Assert.NotSame(hud, GameRun.Field(GameState.Instance, "stageHUD"));
+                foreach (bool f in run.Until(() => !SaveData.Instance.SaveRequested)) yield return f;
+                Assert.Equal(safeArea ? 0 : 1, File.ReadAllBytes(GameRun.SaveFile)[1]);
+
+                foreach (bool f in run.Choose(1)) yield return f;
+                Assert.Equal("MainMenu", run.State);
+            }
+        }
+
+        [Fact]
+        public void Job06_GameOverContinuesThenQuits()
+        {
+            run.Speed = 4;
+            run.Play(Steps(), 300);
+
+            IEnumerable<bool> Steps()
+            {
+                GameState.Instance.InitStage();
+                GameState.Instance.StartStage(350);
+                foreach (bool f in run.Until(() => run.State == "GameOver", 20000)) yield return f;
+                Assert.Equal(3, GameState.Instance.GetAdapter().Continues);
+                foreach (bool f in run.Choose(0)) yield return f;
+                Assert.Equal("StagePlay", run.State);
+                Assert.Equal(2, GameState.Instance.GetAdapter().Continues);
+                Assert.Equal(PlayerUnit.maxLives, ModelSettings.Instance.PlayerLife);
+                foreach (bool f in run.Until(() => run.State == "GameOver", 20000)) yield return f;
+                foreach (bool f in run.Choose(1)) yield return f;
+                Assert.Equal("MainMenu", run.State);
+            }
+        }
+
+        [Fact]
+        public void Job07_FullMainMenuOffersPlayTutorialHighscoresCreditsAndExit()
+        {
+            Guide.SimulateTrialMode = false;
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                SaveData.Instance.TutorialPlayed = false;
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                GameMenu menu = (GameMenu)GameRun.Field(GameState.Instance, "mainMenu");
+                Assert.IsType<MainMenu>(menu);
+                MenuItem[] items = (MenuItem[])GameRun.Field(menu, "menuItems");
+                Assert.Equal(new[] { "Play", "Highscores", "Credits", "Exit" }, items.Select(m => m.ItemName));
+                Assert.False(items[1].Enabled);
+                foreach (bool f in run.Choose(1)) yield return f;
+                Assert.Equal("Credits", run.State);
+
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                foreach (bool f in run.Choose(0)) yield return f;
+                Assert.Equal("StagePlay", run.State);
+                Assert.Equal(0, Stage);
+
+                SaveData.Instance.TutorialPlayed = true;
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                items = (MenuItem[])GameRun.Field(GameRun.Field(GameState.Instance, "mainMenu"), "menuItems");
+                Assert.Equal(new[] { "Play", "Tutorial", "Highscores", "Credits", "Exit" }, items.Select(m => m.ItemName));
+                foreach (bool f in run.Choose(1)) yield return f;
+                Assert.Equal(0, Stage);
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                foreach (bool f in run.Choose(2)) yield return f;
+                Assert.Equal("Highscores", run.State);
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                foreach (bool f in run.Choose(0)) yield return f;
+                Assert.Equal("StageSelect", run.State);
+            }
+        }
+
+        [Fact]
+        public void Job08_StageSelectPicksAStageAndStartsIt()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                SaveData.Instance.LastSelectedStage = 1;
+                GameState.Instance.StartStageSelect();
+                foreach (bool f in run.Tap(GameRun.Up)) yield return f;
+                run.Axis(GameRun.LeftX, -1);
+                foreach (bool f in run.Frames(3)) yield return f;
+                run.Axis(GameRun.LeftX, 0);
+                foreach (bool f in run.Tap(GameRun.Up)) yield return f;
+                foreach (bool f in run.Tap(GameRun.A)) yield return f;
+                Assert.Equal("StagePlay", run.State);
+                Assert.Equal(12, Stage);
+                Assert.Equal(12, SaveData.Instance.LastSelectedStage);
+
+                GameState.Instance.StartStageSelect();
+                foreach (bool f in run.Tap(GameRun.Down)) yield return f;
+                foreach (bool f in run.Tap(GameRun.B)) yield return f;
+                Assert.Equal("MainMenu", run.State);
+                Assert.Equal(11, SaveData.Instance.LastSelectedStage);
+            }
+        }
+
+        [Fact]
+        public void Job09_QuittingAStageRecordsTheScoreShownInHighscores()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                GameState.Instance.InitStage();
+                GameState.Instance.StartStage(301);
+                ModelSettings.Instance.PlayerScore = 70000;
+                foreach (bool f in run.Tap(GameRun.Start)) yield return f;
+                foreach (bool f in run.Choose(2)) yield return f;
+                Assert.Equal("MainMenu", run.State);
+                Assert.Equal(301, SaveData.Instance.HighestStage);
+                Assert.Equal(new ScoreData(70000, "Player", 301), SaveData.Instance.HighScores[0]);
+                Assert.Equal(0, ModelSettings.Instance.PlayerScore);
+
+                int[] back = { GameRun.A, GameRun.B, GameRun.Back, GameRun.Start };
+                foreach (int button in back)
+                {
+                    GameState.Instance.StartHighscores();
+                    foreach (bool f in run.Frames(2)) yield return f;
+                    Assert.Equal("Highscores", run.State);
+                    foreach (bool f in run.Tap(button)) yield return f;
+                    Assert.Equal("MainMenu", run.State);
+                    GameState.Instance.StartCredits();
+                    foreach (bool f in run.Tap(button)) yield return f;
+                    Assert.Equal("MainMenu", run.State);
+                }
+            }
+        }
+
+        [Fact]
+        public void Job10_SplashesStartTheirStageAskTheMarketplaceAndLeave()
+        {
+            Guide.SimulateTrialMode = true;
+            ExitRecorder recorder = new ExitRecorder(GameState.Instance.GetControllerAdapter());
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                GameState.Instance.StartControlsSplash(100);
+                foreach (bool f in run.Tap(GameRun.A)) yield return f;
+                Assert.Equal("StagePlay", run.State);
+                Assert.Equal(100, Stage);
+
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                foreach (bool f in run.Choose(5)) yield return f;
+                Assert.Equal("PurchaseSplash", run.State);
+                foreach (bool f in run.Tap(GameRun.A)) yield return f;
+                Assert.Equal("PurchaseSplash", run.State);
+                Assert.True(Guide.IsTrialMode);
+                GameState.Instance.GameControllerAdapter = recorder;
+                foreach (bool f in run.Tap(GameRun.B)) yield return f;
+                GameState.Instance.GameControllerAdapter = recorder.Game;
+                Assert.True(recorder.Exited);
+                foreach (bool f in run.ToMainMenu()) yield return f;
+            }
+        }
+
+        [Fact]
+        public void Job11_MusicFollowsMenuStageAndBoss()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                Assert.Equal(SoundID.MAIN_MENU, Music);
+                GameState.Instance.InitStage();
+                GameState.Instance.StartStage(7);
+                Assert.Equal(SoundID.STAGE_2, Music);
+                foreach (bool f in run.Frames(5)) yield return f;
+                GameState.Instance.GetAdapter().StartBossSpawn(SpriteID.ENEMY_HUGE, 0, 0);
+                Assert.Equal("StageBoss", run.State);
+                Assert.Equal(SoundID.BOSS_2, Music);
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                Assert.Equal(SoundID.MAIN_MENU, Music);
+            }
+        }
+
+        [Fact]
+        public void Job11_SoundManagerSwitchesKeepsPlaysAndClears()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                SoundManager sound = SoundManager.Instance;
+                sound.PlayBGM(SoundID.STAGE_3);
+                Cue music = (Cue)GameRun.Field(sound, "lastBGMCue");
+                Assert.True(music.IsPlaying);
+                sound.PlayBGM(SoundID.STAGE_3);
+                Assert.Same(music, GameRun.Field(sound, "lastBGMCue"));
+                sound.PlayBGM(SoundID.BOSS_3);
+                Assert.NotSame(music, GameRun.Field(sound, "lastBGMCue"));
+                Assert.True(music.IsStopped);
+
+                sound.PlaySound(SoundID.SHOT);
+                LinkedList<Cue> cues = (LinkedList<Cue>)GameRun.Field(sound, "soundCues");
+                Cue shot = cues.Last.Value;
+                Assert.Equal("shot", shot.Name);
+                Assert.True(shot.IsPlaying);
+                sound.ClearCues();
+                Assert.Empty(cues);
+                Assert.True(shot.IsStopped || shot.IsDisposed);
+                yield break;
+            }
+        }
+
+        [Fact]
+        public void Job12_ExitClosesTheGame()
+        {
+            Guide.SimulateTrialMode = false;
+            run.Play(Steps());
+            Assert.True(run.Closed(), "the game did not close");
+
+            IEnumerable<bool> Steps()
+            {
+                SaveData.Instance.TutorialPlayed = true;
+                foreach (bool f in run.ToMainMenu()) yield return f;
+                for (int i = 0; i < 4; i++)
+                    foreach (bool f in run.Tap(GameRun.Down)) yield return f;
+                run.Button(GameRun.A, true);
+                foreach (bool f in run.Frames(4)) yield return f;
+                // The release fires Exit on the next frame, after this script has ended.
+                run.Button(GameRun.A, false);
+            }
+        }
+
+        private sealed class ExitRecorder : IGameControllerAdapter
+        {
+            public readonly IGameControllerAdapter Game;
+            public bool Exited;
+
+            public ExitRecorder(IGameControllerAdapter game) { Game = game; }
+
+            public bool IsActive() { return Game.IsActive(); }
+
+            public void Exit() { Exited = true; }
+        }
+    }
+}
