@@ -43,6 +43,52 @@ namespace Redshift.Tests
         }
 
         [Fact]
+        public void Job00_Rules_SaveDataRoundTripsItsLayoutAndRevertsATruncatedFile()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                SaveData save = SaveData.Instance;
+                byte[] original = save.ByteArray;
+                bool tutorial = save.TutorialPlayed;
+                ScoreData first = save.HighScores[0];
+                save.HighScores[0] = new ScoreData(123, "Changed", 7);
+                save.TutorialPlayed = !tutorial;
+                save.InitFromByteArray(original);
+                Assert.Equal(tutorial, save.TutorialPlayed);
+                Assert.Equal(first, save.HighScores[0]);
+                Assert.Equal(original, save.ByteArray);
+
+                byte[] truncated = original.Take(original.Length - 3).ToArray();
+                truncated[0] = (byte)(tutorial ? 0 : 1);
+                save.InitFromByteArray(truncated);
+                Assert.Equal(tutorial, save.TutorialPlayed);
+                save.InitFromByteArray(original);
+                yield break;
+            }
+        }
+
+        [Fact]
+        public void Job00_Rules_AddScoreRipplesDownBehindTies()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                SaveData save = SaveData.Instance;
+                byte[] original = save.ByteArray;
+                ScoreData[] before = save.HighScores.ToArray();
+                ScoreData tie = new ScoreData(before[1].Score, "Tie", 9);
+                save.AddScore(tie);
+                ScoreData[] expected = before.Take(2).Append(tie).Concat(before.Skip(2).Take(before.Length - 3)).ToArray();
+                Assert.Equal(expected, save.HighScores);
+                save.InitFromByteArray(original);
+                yield break;
+            }
+        }
+
+        [Fact]
         public void Job01_TitleSelectsThePlayerAndLoadsTheSave()
         {
             Assert.Equal("PlayerSelect", run.State);
