@@ -102,6 +102,8 @@ namespace Redshift.Tests
         /// </summary>
         public IEnumerable<bool> Tap(int button)
         {
+            // A menu that has just opened ignores a press it has not seen released first.
+            for (int i = 0; i < 2; i++) yield return true;
             Button(button, true);
             for (int i = 0; i < 4; i++) yield return true;
             Button(button, false);
@@ -142,13 +144,14 @@ namespace Redshift.Tests
 
         /// <summary>
         /// Steers the ship as a player would: away from the nearest enemy or bullet coming down on
-        /// it, else towards a point that sweeps across the stage.
+        /// it, redshifting while the meter lasts, else towards a point that sweeps across the
+        /// stage, or towards the given x.
         /// </summary>
-        public void Steer(int frame)
+        public void Steer(int frame, float x = 0)
         {
             Vector2 ship = ModelSettings.Instance.PlayerPosition;
             Rectangle stage = ModelSettings.Instance.StageBounds;
-            float target = stage.X + stage.Width * ((frame / 90) % 2 == 0 ? 0.35f : 0.65f);
+            float target = x != 0 ? x : stage.X + stage.Width * ((frame / 90) % 2 == 0 ? 0.35f : 0.65f);
             float threat = float.MaxValue;
             foreach (object pool in new object[] { ActorPool.Instance.EnemyBulletPool, ActorPool.Instance.EnemyUnitPool })
             {
@@ -160,6 +163,7 @@ namespace Redshift.Tests
                         threat = p.X;
                 }
             }
+            Button(RightShoulder, threat != float.MaxValue && ModelSettings.Instance.PlayerCharge > 0.3);
             if (threat != float.MaxValue)
             {
                 float away = ship.X >= threat ? 1 : -1;

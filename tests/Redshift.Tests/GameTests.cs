@@ -188,7 +188,7 @@ namespace Redshift.Tests
                     run.Button(GameRun.A, i % 30 != 0);
                     run.Steer(i);
                     run.Axis(GameRun.RightTrigger, i > 30 && i < 40 ? 1 : -1);
-                    run.Button(GameRun.RightShoulder, i > 400 && i < 430);
+                    if (i > 400 && i < 430) run.Button(GameRun.RightShoulder, true);
                     enemies |= (int)GameRun.Field(ActorPool.Instance.EnemyUnitPool, "numLive") > 0;
                     enemyBullets |= (int)GameRun.Field(ActorPool.Instance.EnemyBulletPool, "numLive") > 0;
                     playerBullets |= (int)GameRun.Field(ActorPool.Instance.PlayerBulletPool, "numLive") > 0;
@@ -214,7 +214,7 @@ namespace Redshift.Tests
                     Assert.True(i < 5000, "the boss took no damage");
                     foreach (bool f in run.ContinueIfOver()) yield return f;
                     run.Button(GameRun.A, i % 30 != 0);
-                    run.Steer(i);
+                    run.Steer(i, boss.Position.X);
                     yield return true;
                 }
 
@@ -227,7 +227,7 @@ namespace Redshift.Tests
                     Assert.True(i < 5000, "the boss did not die");
                     foreach (bool f in run.ContinueIfOver()) yield return f;
                     run.Button(GameRun.A, i % 30 != 0);
-                    run.Axis(GameRun.LeftX, System.Math.Sign(640 - ModelSettings.Instance.PlayerPosition.X) * 0.5f);
+                    run.Steer(i, boss.Position.X);
                     yield return true;
                 }
                 run.Release();

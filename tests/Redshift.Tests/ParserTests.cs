@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
@@ -19,6 +20,8 @@ namespace Redshift.Tests
         private static ActionTemplateParser RedshiftParser()
         {
             object game = RuntimeHelpers.GetUninitializedObject(typeof(GameController));
+            // Game's finalizer would dispose what the running game shares, so this shell has none.
+            GC.SuppressFinalize(game);
             MethodInfo method = typeof(GameController).GetMethod("GetRedshiftParser", BindingFlags.NonPublic | BindingFlags.Instance);
             return (ActionTemplateParser)method.Invoke(game, null);
         }
