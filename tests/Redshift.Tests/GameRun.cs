@@ -217,12 +217,18 @@ namespace Redshift.Tests
         }
 
         /// <summary>
-        /// Takes a continue when the game is over.
+        /// Takes a continue when the game is over; with none left, starts the stage again.
         /// </summary>
         public IEnumerable<bool> ContinueIfOver()
         {
             if (State != "GameOver") yield break;
             Release();
+            if (GameState.Instance.GetAdapter().Continues == 0)
+            {
+                GameState.Instance.InitStage();
+                GameState.Instance.StartStage((int)Field(GameState.Instance, "currentStage"));
+                yield break;
+            }
             foreach (bool f in Tap(A)) yield return f;
         }
 

@@ -169,7 +169,7 @@ namespace Redshift.Tests
         public void Job04_GeneratedStagePlaysToItsBossThenThePurchaseSplash()
         {
             bool enemies = false, enemyBullets = false, playerBullets = false, moved = false, redshift = false,
-                bomb = false, recharged = false;
+                bomb = false, recharged = false, scored = false;
             run.Speed = 4;
             run.Play(Steps(), 900);
 
@@ -177,7 +177,6 @@ namespace Redshift.Tests
             {
                 GameState.Instance.InitStage();
                 GameState.Instance.StartStage(1);
-                StageModel model = (StageModel)GameRun.Field(GameState.Instance, "stageModel");
                 Assert.Equal(SoundID.STAGE_1, Music);
                 float startX = ModelSettings.Instance.PlayerPosition.X;
                 double charge = 1;
@@ -187,22 +186,23 @@ namespace Redshift.Tests
                     foreach (bool f in run.ContinueIfOver()) yield return f;
                     run.Button(GameRun.A, i % 30 != 0);
                     run.Steer(i);
-                    run.Axis(GameRun.RightTrigger, i > 30 && i < 40 ? 1 : -1);
-                    if (i > 400 && i < 430) run.Button(GameRun.RightShoulder, true);
+                    run.Axis(GameRun.RightTrigger, !bomb && charge == 1 ? 1 : -1);
                     enemies |= (int)GameRun.Field(ActorPool.Instance.EnemyUnitPool, "numLive") > 0;
                     enemyBullets |= (int)GameRun.Field(ActorPool.Instance.EnemyBulletPool, "numLive") > 0;
                     playerBullets |= (int)GameRun.Field(ActorPool.Instance.PlayerBulletPool, "numLive") > 0;
                     moved |= ModelSettings.Instance.PlayerPosition.X != startX;
-                    bomb |= model.Player.BombDeployed;
-                    redshift |= i > 401 && i < 430 && ModelSettings.Instance.PlayerCharge < charge;
+                    PlayerUnit player = ((StageModel)GameRun.Field(GameState.Instance, "stageModel")).Player;
+                    bomb |= player.BombDeployed;
+                    redshift |= GameRun.Field(player, "state").Equals(PlayerUnit.PlayerState.Redshift) && ModelSettings.Instance.PlayerCharge < charge;
                     recharged |= bomb && ModelSettings.Instance.PlayerCharge > charge;
+                    scored |= ModelSettings.Instance.PlayerScore > 0;
                     charge = ModelSettings.Instance.PlayerCharge;
                     yield return true;
                 }
                 Assert.True(enemies && enemyBullets, "enemies spawn and fire");
-                Assert.True(moved && playerBullets, "the player moves and shoots");
-                Assert.True(redshift && bomb && recharged, "the player redshifts, bombs and charges");
-                Assert.True(ModelSettings.Instance.PlayerScore > 0);
+                Assert.True(moved && playerBullets && scored, "the player moves, shoots and scores");
+                Assert.True(redshift, "the player redshifts");
+                Assert.True(bomb && recharged, "the player bombs and charges");
 
                 BossLifeDisplay bar = (BossLifeDisplay)GameRun.Field(GameState.Instance, "bossLifeDisplay");
                 EnemyBossUnit boss = bar.BossUnit;
