@@ -217,13 +217,13 @@ namespace Redshift.Tests
         }
 
         /// <summary>
-        /// Takes a continue when the game is over; with none left, starts the stage again.
+        /// Takes a continue when the game is over; with none left, starts the stage again if asked.
         /// </summary>
-        public IEnumerable<bool> ContinueIfOver()
+        public IEnumerable<bool> ContinueIfOver(bool restart = false)
         {
             if (State != "GameOver") yield break;
             Release();
-            if (GameState.Instance.GetAdapter().Continues == 0)
+            if (restart && GameState.Instance.GetAdapter().Continues == 0)
             {
                 GameState.Instance.InitStage();
                 GameState.Instance.StartStage((int)Field(GameState.Instance, "currentStage"));

@@ -183,7 +183,7 @@ namespace Redshift.Tests
                 for (int i = 0; run.State != "StageBoss"; i++)
                 {
                     Assert.True(i < 20000, "the boss did not come");
-                    foreach (bool f in run.ContinueIfOver()) yield return f;
+                    foreach (bool f in run.ContinueIfOver(true)) yield return f;
                     run.Button(GameRun.A, i % 30 != 0);
                     run.Steer(i);
                     run.Axis(GameRun.RightTrigger, !bomb && charge == 1 ? 1 : -1);
@@ -209,7 +209,7 @@ namespace Redshift.Tests
                 Assert.NotNull(GameRun.Field(boss, "warning"));
                 Assert.Equal(SoundID.BOSS_1, Music);
                 double life = boss.DamageThreshold;
-                for (int i = 0; boss.DamageThreshold == life || i < 300; i++)
+                for (int i = 0; boss.DamageThreshold == life; i++)
                 {
                     Assert.True(i < 5000, "the boss took no damage");
                     foreach (bool f in run.ContinueIfOver()) yield return f;
@@ -225,6 +225,7 @@ namespace Redshift.Tests
                 for (int i = 0; run.State != "PurchaseSplash"; i++)
                 {
                     Assert.True(i < 5000, "the boss did not die");
+                    Assert.Contains(run.State, new[] { "StageBoss", "GameOver", "StageOver" });
                     foreach (bool f in run.ContinueIfOver()) yield return f;
                     run.Button(GameRun.A, i % 30 != 0);
                     run.Steer(i, boss.Position.X);
