@@ -21,7 +21,7 @@ namespace Redshift.Tests
     public sealed class GameRun : IDisposable
     {
         public const int A = 0, B = 1, X = 2, Y = 3, Back = 4, Start = 6, RightShoulder = 10, Up = 11, Down = 12;
-        public const int LeftX = 0, LeftY = 1, RightTrigger = 5;
+        public const int LeftX = 0, RightTrigger = 5;
 
         public static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "redshift-tests-" + Environment.ProcessId);
 
@@ -88,11 +88,10 @@ namespace Redshift.Tests
         }
 
         /// <summary>
-        /// Sets an axis from -1 to 1; for the left stick, up is positive.
+        /// Sets an axis from -1 to 1.
         /// </summary>
         public void Axis(int axis, float value)
         {
-            if (axis == LeftY) value = -value;
             Sdl.SDL_JoystickSetVirtualAxis(joystick, axis, (short)Math.Clamp(value * 32767, -32768, 32767));
             Sdl.SDL_JoystickUpdate();
         }
@@ -123,8 +122,6 @@ namespace Redshift.Tests
             for (int i = 0; i < frames && !condition(); i++) yield return true;
             Assert.True(condition(), "condition not met in state " + State);
         }
-
-        public GameController Game { get { return game; } }
 
         /// <summary>
         /// Game updates a frame: above 1, the driver runs GameController.Update's own work again
