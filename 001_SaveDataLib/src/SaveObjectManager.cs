@@ -90,8 +90,8 @@ namespace SaveDataLib
             if (deviceSelected && !isUsingContainer)
             {
                 // A device that disconnects drops the selection, so pending requests trigger a new
-                // selector on the next Update.
-                if (!storageDevice.IsConnected)
+                // selector on the next Update. Another manager may already have dropped it.
+                if (storageDevice == null || !storageDevice.IsConnected)
                 {
                     deviceSelected = false;
                     storageDevice = null;
@@ -181,24 +181,34 @@ namespace SaveDataLib
         /// </summary>
         private void WriteSaveObjectToContainer(IAsyncResult result)
         {
-            using (StorageContainer container = storageDevice.EndOpenContainer(result))
+            try
             {
-                // The old file is deleted first so a shorter save leaves no bytes from the
-                // previous one.
-                if (container.FileExists(accessedSaveObject.FileName))
-                    container.DeleteFile(accessedSaveObject.FileName);
-
-                using (Stream stream = container.CreateFile(accessedSaveObject.FileName))
+                using (StorageContainer container = storageDevice.EndOpenContainer(result))
                 {
-                    using (BinaryWriter writer = new BinaryWriter(stream))
+                    // The old file is deleted first so a shorter save leaves no bytes from the
+                    // previous one.
+                    if (container.FileExists(accessedSaveObject.FileName))
+                        container.DeleteFile(accessedSaveObject.FileName);
+
+                    using (Stream stream = container.CreateFile(accessedSaveObject.FileName))
                     {
-                        writer.Write(accessedSaveObject.ByteArray);
+                        using (BinaryWriter writer = new BinaryWriter(stream))
+                        {
+                            writer.Write(accessedSaveObject.ByteArray);
+                        }
                     }
                 }
+
+                accessedSaveObject.SaveFailed = false;
+            }
+            // A removed device or a file that can't be written fails the save, as a failed
+            // selection does.
+            catch (Exception)
+            {
+                accessedSaveObject.SaveFailed = true;
             }
 
             accessedSaveObject.SaveRequested = false;
-            accessedSaveObject.SaveFailed = false;
 
             isUsingContainer = false;
         }
@@ -213,29 +223,38 @@ namespace SaveDataLib
 
         /// <summary>
         /// A missing file leaves the object's data untouched but still counts as a successful load,
-        /// because LoadFailed is cleared below.
+        /// because LoadFailed is cleared below. A read that throws, or data the object rejects by
+        /// throwing, fails the load.
         /// </summary>
         private void LoadSaveObjectFromContainer(IAsyncResult result)
         {
-            using (StorageContainer container = storageDevice.EndOpenContainer(result))
+            try
             {
-                if (container.FileExists(accessedSaveObject.FileName))
+                using (StorageContainer container = storageDevice.EndOpenContainer(result))
                 {
-                    using (Stream stream = container.OpenFile(accessedSaveObject.FileName, FileMode.Open))
+                    if (container.FileExists(accessedSaveObject.FileName))
                     {
-                        using (BinaryReader reader = new BinaryReader(stream))
+                        using (Stream stream = container.OpenFile(accessedSaveObject.FileName, FileMode.Open))
                         {
-                            // Reads the whole stream; the cast limits files to int.MaxValue bytes.
-                            accessedSaveObject.InitFromByteArray(reader.ReadBytes((int)reader.BaseStream.Length));
+                            using (BinaryReader reader = new BinaryReader(stream))
+                            {
+                                // Reads the whole stream; the cast limits files to int.MaxValue bytes.
+                                accessedSaveObject.InitFromByteArray(reader.ReadBytes((int)reader.BaseStream.Length));
+                            }
                         }
-                    }
 
-                    accessedSaveObject.LoadRequested = false;
+                        accessedSaveObject.LoadRequested = false;
+                    }
                 }
+
+                accessedSaveObject.LoadFailed = false;
+            }
+            catch (Exception)
+            {
+                accessedSaveObject.LoadFailed = true;
             }
 
             accessedSaveObject.LoadRequested = false;
-            accessedSaveObject.LoadFailed = false;
 
             isUsingContainer = false;
         }

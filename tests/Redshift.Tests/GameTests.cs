@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,9 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Redshift.actor;
 using Redshift.assets;
+using Redshift.levelgen;
+using Redshift.levelgen.actionpattern.fire;
+using Redshift.levelgen.spawn;
 using Redshift.model;
 using Redshift.model.menu;
 using Redshift.model.stage;
@@ -32,6 +36,31 @@ namespace Redshift.Tests
         private static int Stage { get { return (int)GameRun.Field(GameState.Instance, "currentStage"); } }
 
         private static SoundID Music { get { return (SoundID)GameRun.Field(SoundManager.Instance, "lastBGMSoundID"); } }
+
+        private static int Bullets { get { return (int)GameRun.Field(ActorPool.Instance.EnemyBulletPool, "numLive"); } }
+
+        private sealed class Host : ShmupEngineLib.actor.Actor { }
+
+        private static AAction Start(AAction action)
+        {
+            action.Host = new Host();
+            action.Activate(0);
+            return action;
+        }
+
+        private static AAction Start(string script)
+        {
+            return Start(ParserTests.RedshiftParser().ParseString(script).GetInstance());
+        }
+
+        /// <summary>
+        /// Runs the action for one standard frame and tells whether it has ended.
+        /// </summary>
+        private static bool Frame(AAction action)
+        {
+            double elapsed = 1 / 60.0;
+            return action.RunAction(ref elapsed).IsComplete;
+        }
 
         [Fact]
         public void Job00_LoadContentGivesEverySpriteItsBoundsAndParsesTheTutorial()
@@ -166,6 +195,37 @@ namespace Redshift.Tests
         }
 
         [Fact]
+        public void Job03_Rules_ScriptMessagesLiveUntilTheyEndAndChargeComesGradually()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                GameState.Instance.InitStage();
+                GameState.Instance.StartStage(2);
+                AAction shown = Start("main:\ndisplayMsg(Hello, 1);");
+                AAction asked = Start("main:\ninputMsg(Press X, X);");
+                ModelSettings.Instance.PlayerCharge = 0;
+                AAction charge = Start("main:\npCharge(0.6, 1);");
+                for (int i = 0; i < 30; i++)
+                {
+                    Frame(shown);
+                    Frame(asked);
+                    Frame(charge);
+                }
+                Assert.True(shown.IsAlive && asked.IsAlive && charge.IsAlive);
+                Assert.Equal(0.3, ModelSettings.Instance.PlayerCharge, 3);
+                for (int i = 0; i < 40 && shown.IsAlive; i++)
+                    Frame(shown);
+                for (int i = 0; i < 40 && charge.IsAlive; i++)
+                    Frame(charge);
+                Assert.False(shown.IsAlive || charge.IsAlive);
+                Assert.Equal(0.6, ModelSettings.Instance.PlayerCharge, 3);
+                foreach (bool f in run.ToMainMenu()) yield return f;
+            }
+        }
+
+        [Fact]
         public void Job04_GeneratedStagePlaysToItsBossThenThePurchaseSplash()
         {
             bool enemies = false, enemyBullets = false, playerBullets = false, moved = false, redshift = false,
@@ -235,6 +295,112 @@ namespace Redshift.Tests
                 Assert.Equal(1, Stage);
                 foreach (bool f in run.Tap(GameRun.B)) yield return f;
                 Assert.Equal("MainMenu", run.State);
+            }
+        }
+
+        [Fact]
+        public void Job04_Rules_FirePatternsEndAndSpreadAroundTheirDirection()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                GameState.Instance.InitStage();
+                GameState.Instance.StartStage(2);
+                // A staggered arc or a timed circle of no bullets ends at once.
+                Assert.True(Frame(Start("main:\nfireArc(BULLET_SMALL, null, 0, 0, 100, 90, 10, 0, 0.1, 0);")));
+                Assert.True(Frame(Start("main:\nfireCircle(BULLET_SMALL, null, 0, 0, 100, 90, 0, 0.1, 1);")));
+
+                HardFireCircleAction circle = new HardFireCircleAction();
+                circle.Initialize(SpriteID.BULLET_SMALL, NullActionTemplate.Instance, 0, 0, 100, 90, 3, 0.1, true);
+                Start(circle);
+                int before = Bullets;
+                bool ended = false;
+                for (int i = 0; i < 30 && !ended; i++)
+                    ended = Frame(circle);
+                Assert.True(ended);
+                Assert.Equal(before + 3, Bullets);
+
+                SpraySpreadAction spread = new SpraySpreadAction();
+                spread.Initialize(1, 0, SpriteID.BULLET_SMALL, 0, 0, 100, 90, 3, 60, NullActionTemplate.Instance, false, 0);
+                Start(spread);
+                Frame(spread);
+                Array live = (Array)GameRun.Field(ActorPool.Instance.EnemyBulletPool, "liveList");
+                float[] directions = Enumerable.Range(Bullets - 3, 3).Select(i => MathHelper.ToDegrees(((EnemyBullet)live.GetValue(i)).Direction)).ToArray();
+                Assert.Equal(new[] { 60f, 90f, 120f }, directions.Select(d => (float)Math.Round(d, 3)));
+                foreach (bool f in run.ToMainMenu()) yield return f;
+            }
+        }
+
+        private sealed class TwoStepSpawn : IDynamicSpawn
+        {
+            public int Steps;
+
+            public int GetDangerLevel() { return 1; }
+
+            public double Spawn(double elapsed) { return ++Steps < 2 ? -1 : elapsed; }
+        }
+
+        [Fact]
+        public void Job04_Rules_TheLevelRunsItsLastSpawnAndCountsADeadEnemyOnce()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                TwoStepSpawn first = new TwoStepSpawn(), last = new TwoStepSpawn();
+                DynamicLevelAction level = new DynamicLevelAction(10, new Queue<IDynamicSpawn>(new[] { first, last }));
+                level.Activate(0);
+                Assert.False(Frame(level) || Frame(level));
+                Assert.True(level.IsAlive);
+                Assert.True(Frame(level));
+                Assert.Equal(2, last.Steps);
+
+                EnemyUnit enemy = new EnemyUnit();
+                enemy.dangerLevel = 3;
+                DynamicLevelVars.dangerLevel = 10;
+                enemy.IsAlive = false;
+                double elapsed = 1 / 60.0;
+                Assert.True(enemy.Update(ref elapsed) < 0);
+                Assert.Equal(7, DynamicLevelVars.dangerLevel);
+                yield break;
+            }
+        }
+
+        [Fact]
+        public void Job04_Rules_HudBlinksAtFullChargeShowsLongScoresAndStopsWhenDeactivated()
+        {
+            run.Play(Steps());
+
+            IEnumerable<bool> Steps()
+            {
+                ChargeDisplay charge = new ChargeDisplay(0, 0);
+                bool fadingOut = false;
+                for (int i = 0; i < 600 && !fadingOut; i++)
+                {
+                    charge.Update(1.0);
+                    fadingOut = !(bool)GameRun.Field(charge, "fadeIn");
+                }
+                Assert.True(fadingOut, "the full bar does not blink");
+
+                ScoreDisplay score = new ScoreDisplay(0, 0);
+                DisplayObject[] digits = (DisplayObject[])GameRun.Field(score, "scoreNumbers");
+                score.UpdateScore(3);
+                Rectangle three = digits[0].SourceRect;
+                score.UpdateScore(0);
+                Rectangle zero = digits[0].SourceRect;
+                score.UpdateScore(3000000000);
+                Assert.Equal(zero, digits[0].SourceRect);
+                Assert.Equal(three, digits[9].SourceRect);
+
+                StageOverDisplay over = new StageOverDisplay();
+                over.Activate();
+                double elapsed = 1 / 60.0;
+                over.Update(ref elapsed);
+                over.Deactivate();
+                elapsed = 1 / 60.0;
+                Assert.Equal(0, over.Update(ref elapsed));
+                yield break;
             }
         }
 
@@ -423,9 +589,11 @@ namespace Redshift.Tests
             {
                 foreach (bool f in run.ToMainMenu()) yield return f;
                 Assert.Equal(SoundID.MAIN_MENU, Music);
+                Cue menuMusic = (Cue)GameRun.Field(SoundManager.Instance, "lastBGMCue");
                 GameState.Instance.InitStage();
                 GameState.Instance.StartStage(7);
                 Assert.Equal(SoundID.STAGE_2, Music);
+                Assert.True(menuMusic.IsDisposed, "the menu music plays on under the stage's");
                 foreach (bool f in run.Frames(5)) yield return f;
                 GameState.Instance.GetAdapter().StartBossSpawn(SpriteID.ENEMY_HUGE, 0, 0);
                 Assert.Equal("StageBoss", run.State);

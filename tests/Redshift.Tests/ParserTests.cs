@@ -17,7 +17,7 @@ namespace Redshift.Tests
     {
         private sealed class ScriptedActor : Actor { }
 
-        private static ActionTemplateParser RedshiftParser()
+        internal static ActionTemplateParser RedshiftParser()
         {
             object game = RuntimeHelpers.GetUninitializedObject(typeof(GameController));
             // Game's finalizer would dispose what the running game shares, so this shell has none.
@@ -57,6 +57,19 @@ namespace Redshift.Tests
 
             Assert.Equal(new Vector2(30, 0), Run(script, 1.5).Position);
             Assert.Equal(new Vector2(20, 0), Run(script, 1).Position);
+        }
+
+        [Fact]
+        public void LastBlockBeforeTrailingCommentsIsParsed()
+        {
+            Assert.NotNull(RedshiftParser().ParseString("main:\nwait(1);\n// end"));
+            Assert.Equal(2, RedshiftParser().ParseBossString("stage1:\nwait(1);\nstage2:\nwait(2);\n\n// end").Length);
+        }
+
+        [Fact]
+        public void MinusWithNoLeftOperandNegates()
+        {
+            Assert.Equal(new Vector2(10, -6), Run("main:\nmoveTo(5 - -5, 2*-(1+2), 1);", 1).Position);
         }
     }
 }

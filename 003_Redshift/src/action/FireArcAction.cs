@@ -65,7 +65,7 @@ namespace Redshift.action
             maxDElapsed = dElapsedParam.EvaluateDouble();
 
             // n is floored, so a fractional count like 4.7 fires 4 bullets. A count of zero or
-            // less fires nothing in the instant branch.
+            // less fires nothing: it takes the instant branch.
             maxN = n = (int)Math.Floor(nParam.EvaluateDouble());
             // Centres the fan on the base direction. For n = 4 and a 10° step, the start is 15° to
             // one side, giving -15, -5, 5, 15. For n = 3 it starts 10° off, giving -10, 0, 10.
@@ -85,7 +85,7 @@ namespace Redshift.action
         {
             // Staggered mode: dElapsed counts down. Several bullets can fire in one frame when
             // elapsed spans more than one interval.
-            if ( maxDElapsed > 0 ) // Do iterations have different fire times?
+            if ( maxDElapsed > 0 && n > 0 ) // Do iterations have different fire times?
             {
                 dElapsed -= elapsed;
                 while ( dElapsed <= 0 )

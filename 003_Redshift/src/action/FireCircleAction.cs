@@ -58,7 +58,7 @@ namespace Redshift.action
             fireClockwiseParam.EvaluateIterationParams(i);
 
             // The count is truncated from a double; a count of zero makes the spacing below divide
-            // by zero.
+            // by zero, and fires nothing through the untimed branch.
             this.numBullets = (int)this.numBulletsParam.EvaluateDouble();
             this.numBulletsFired = 0;
 
@@ -76,7 +76,7 @@ namespace Redshift.action
 
         public override ActionStatus RunAction(ref double elapsed)
         {
-            if (this.fireDelay > 0)
+            if (this.fireDelay > 0 && this.numBullets > 0)
             {
                 this.fireDelayElapsed += elapsed;
 

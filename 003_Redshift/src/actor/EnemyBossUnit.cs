@@ -176,9 +176,8 @@ namespace Redshift.actor
 				if (flashInDelay <= 0)
 				{
 					warning.Color = Color.White;
-					// This sets flashOutDelay, not flashStayDelay, so the hold phase is skipped
-					// and the fade out starts from 0.7 of maxFlashDelay.
-					flashOutDelay = 0.7f;
+					// The flash holds at full brightness for 0.7 before it fades out.
+					flashStayDelay = 0.7f;
 				}
 			}
 			else if (flashStayDelay > 0)

@@ -190,8 +190,8 @@ namespace Redshift.actor
             double result = base.Update(ref elapsed);
 
             // A negative result from the base update is taken as death, and the enemy's danger is
-            // removed from the level total.
-            if (result < 0)
+            // removed from the level total, unless Update already did so for a dead enemy.
+            if (result < 0 && this.IsAlive)
                 DynamicLevelVars.dangerLevel -= this.dangerLevel;
 
             return result;

@@ -30,7 +30,7 @@ namespace Redshift.actor
             {
                 blurLevel++;
             }
-            else if (blurLevel > 0)
+            else if (elapsed >= ModelSettings.Instance.StandardInterval && blurLevel > 0)
             {
                 blurLevel--;
             }

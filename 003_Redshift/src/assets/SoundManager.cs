@@ -130,7 +130,8 @@ namespace Redshift.assets
 				engine.Update();
 			}
 			lastBGMSoundID = soundID;
-			// The music cue is not added to soundCues, so CleanCueList never disposes it.
+			// The music cue is not added to soundCues, so it is disposed here when replaced.
+			if (lastBGMCue != null) lastBGMCue.Dispose();
 			lastBGMCue = bgmSoundBank.GetCue(SoundIDToCueName(soundID));
 			lastBGMCue.Play();
 		}
@@ -202,8 +203,13 @@ namespace Redshift.assets
             }
             soundCues.Clear();
 
-            // The music cue is only forgotten here, not stopped, so the next PlayBGM starts a
-            // fresh cue even for the same id.
+            // The music is stopped and forgotten too, so the next PlayBGM starts a fresh cue even
+            // for the same id.
+            if (lastBGMCue != null)
+            {
+                lastBGMCue.Stop(AudioStopOptions.Immediate);
+                lastBGMCue.Dispose();
+            }
             lastBGMCue = null;
         }
 

@@ -174,14 +174,13 @@ namespace Redshift.levelgen {
 
         public IActionTemplate GenerateBulletTemplate(double tempMaxDangerLevel, float x, float y) {
             dangerLevel = tempMaxDangerLevel;
+            stopAndGoDelay = null;
             // choose bullet from predefined set
             float radius = rnd.FloatInRange(250, 270) * ModelSettings.Instance.Scale;
 
-            // Scales the local copy of the danger cap by (260 / radius)^0.4, so a smaller radius
-            // raises it and a larger one lowers it; at radius 260 the factor is 1. The pattern
-            // cases read the field dangerLevel, stored before this adjustment, so they never see
-            // the scaled value.
-            tempMaxDangerLevel *= Math.Pow(260 / radius, 0.4);
+            // Scales the danger cap by (260 / radius)^0.4, so a smaller radius raises it and a
+            // larger one lowers it; at radius 260 the factor is 1. The pattern cases read the field.
+            dangerLevel *= Math.Pow(260 / radius, 0.4);
 
             SpriteID bulletSprite = SpriteID.BULLET_SMALL;
             double angleFactor = BulletPatternGenerator.angleFactor * angleFactorModifier;
@@ -935,9 +934,7 @@ namespace Redshift.levelgen {
             }
 
             // The stop-and-go wait is appended after the whole pattern only when the caller asked
-            // for it and a stop-and-go bullet has been created. stopAndGoDelay is a field that is
-            // never reset, so a delay kept from an earlier call is still appended even when this
-            // pattern chose no stop-and-go.
+            // for it and this pattern created a stop-and-go bullet.
             if (addStopAndGoDelay && stopAndGoDelay != null) {
                 bulletTempl = new ActionSequenceTemplate(bulletTempl, stopAndGoDelay);
             }

@@ -37,9 +37,8 @@ namespace Redshift.levelgen
 
         public override bool IsAlive
         {
-            // The level stays alive only while spawns are queued; once the last one is dequeued,
-            // the spawn still running no longer keeps it alive.
-            get { return spawnQueue.Count > 0; }
+            // The level stays alive while spawns are queued or one is still running.
+            get { return spawnQueue.Count > 0 || currentSpawn != null; }
             set { }
         }
 
@@ -52,7 +51,7 @@ namespace Redshift.levelgen
 
         public override ActionStatus RunAction(ref double elapsed)
         {
-            if (spawnQueue.Count <= 0)
+            if (spawnQueue.Count <= 0 && currentSpawn == null)
             {
                 return new ActionStatus(elapsed);
             }

@@ -177,7 +177,7 @@ namespace Redshift.levelgen {
                         bpg.StarChance = 0.25;
                         bpg.ShotgunChance = 0.2;
                     } else {
-                        dangerLevel += dangerLevel / 2;
+                        barrageDanger += barrageDanger / 2;
                         bpg.SpearChance = 0.5;
                         bpg.WideLashChance = 0.2;
                         bpg.CrossingWideLashChance = 0.15;

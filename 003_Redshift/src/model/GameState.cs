@@ -157,7 +157,7 @@ namespace Redshift.model
               {
                 // An unsigned pad opens the sign-in Guide; the next press after signing in selects
                 // the player.
-                Guide.ShowSignIn(1, false);
+                if (!Guide.IsVisible) Guide.ShowSignIn(1, false);
               }
               else
               {

@@ -244,10 +244,10 @@ namespace Redshift.model {
             // Initializes save data from a byte array, most likely that contained in an object on the disk
 
             // Values to revert to
-            bool oldTutorialPlayed = tutorialPlayed;
-            // This is the same array reference that is written into below, so reverting to it does
-            // not undo scores already overwritten.
-            ScoreData[] oldScores = highScores;
+            bool oldTutorialPlayed = tutorialPlayed, oldUseSafeArea = useSafeArea;
+            int oldHighestStage = highestStage, oldLastSelectedStage = lastSelectedStage;
+            // A copy, since the scores are written into the array in place below.
+            ScoreData[] oldScores = (ScoreData[])highScores.Clone();
 
             try {
 
@@ -277,6 +277,9 @@ namespace Redshift.model {
                 if(E is ArgumentOutOfRangeException || E is ArgumentException) {
                     // Indicates deserialization error, revert to previous values
                     tutorialPlayed = oldTutorialPlayed;
+                    useSafeArea = oldUseSafeArea; UpdateSafeArea();
+                    highestStage = oldHighestStage;
+                    lastSelectedStage = oldLastSelectedStage;
                     highScores = oldScores;
                 } else {
                     throw;

@@ -28,7 +28,7 @@ namespace ShmupEngineLib.action
         {
             get
             {
-                return duration >= 0;
+                return duration < 0;
             }
             set{}
         }

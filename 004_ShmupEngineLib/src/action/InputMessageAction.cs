@@ -69,9 +69,8 @@ namespace ShmupEngineLib.action
             fadeInDuration = maxFadeDuration;
             fadeOutDuration = 1;
 
-            // The action is never marked live here, so IsAlive stays false until something else
-            // sets it.
-            inUse = false;
+            // The action stays live until its fade-out ends.
+            inUse = true;
 
             adapter = ModelSettings.Instance.ModelAdapter;
 

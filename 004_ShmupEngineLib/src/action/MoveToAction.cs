@@ -46,7 +46,7 @@ namespace ShmupEngineLib.action
             xParam.EvaluateIterationParams(i);
             yParam.EvaluateHostParams(host);
             yParam.EvaluateIterationParams(i);
-            startPos = host.Position;
+            startPos = prevPos = host.Position;
             targetPos = new Vector2((float)xParam.EvaluateDouble(), (float)yParam.EvaluateDouble());
             durationParam.EvaluateHostParams(host);
             durationParam.EvaluateIterationParams(i);
@@ -77,8 +77,8 @@ namespace ShmupEngineLib.action
             // the ratio is 0.25, which places the host a quarter of the way back from the target
             // towards the start.
             host.Position = Vector2.Lerp(targetPos, startPos, (float) (duration / maxDuration));
-            // The direction faces along the last step. On the first tick prevPos has not yet been
-            // set by this action.
+            // The direction faces along the last step; on the first tick that step starts at the
+            // start position.
             host.Direction = (float) prevPos.AngleTo(host.Position);
             prevPos = host.Position;
             return ActionStatus.INCOMPLETE;

@@ -52,10 +52,9 @@ namespace ShmupEngineLib.action
             // The duration is stored negated and counts up towards zero. For example, 2.0 becomes
             // -2.0, and the action finishes once 2.0 of elapsed time has been added.
             duration = -durationParam.EvaluateDouble();
-            // After the negation this is true only for a negative input duration, so
-            // chargeIncrement stays unset for the usual positive durations.
-            if (duration > 0) {
-                chargeIncrement = chargeAmount / (duration / ModelSettings.Instance.StandardInterval);    
+            // The increment is the charge given each standard interval over the whole duration.
+            if (duration < 0) {
+                chargeIncrement = chargeAmount / (-duration / ModelSettings.Instance.StandardInterval);    
             }
         }
 		
@@ -71,7 +70,7 @@ namespace ShmupEngineLib.action
                 return new ActionStatus(duration);
             }
             ModelSettings.Instance.ModelAdapter.ChargePlayer(chargeIncrement);
-            chargeAmount -= chargeIncrement * elapsed;
+            chargeAmount -= chargeIncrement;
             return ActionStatus.INCOMPLETE;
 		}
     }

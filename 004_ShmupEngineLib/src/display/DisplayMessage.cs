@@ -206,7 +206,7 @@ namespace ShmupEngineLib.display
         /// </summary>
         public double Update(ref double elapsed)
         {
-            return -1; // -1 means object is dead, >-1 means time of death, 0 for immortality
+            return 0; // -1 means object is dead, >-1 means time of death, 0 for immortality
         }
         #endregion
     }

@@ -83,10 +83,10 @@ namespace Redshift.model.display {
             // Leading zeros are drawn faint, with the real number drawn over them after matching
             // spaces. Example: 1200 gives "000000" faint and "      1200" bright.
             for(int i = scoreDigits - 1; i >= 0; --i) {
-                // Scores of ten digits or more are never padded, since the first place is already
-                // nonzero.
-                int n = (int)Math.Floor(score.Score / Math.Pow(10, i)) % scoreDigits;
-                if(n > 0) {
+                // Scores of ten digits or more are never padded, since they have digits above this
+                // place.
+                int n = (int)(Math.Floor(score.Score / Math.Pow(10, i)) % scoreDigits);
+                if(n > 0 || score.Score >= Math.Pow(10, i + 1)) {
                     truncatedScore.Append(score.Score);
                     break;
                 } else {

@@ -130,12 +130,12 @@ namespace Redshift.model.stage
                 float spd = particleSpeed;
 
                 // goes from initial speed to target speed: goes from 0 to 1
-                particleSpeed = MathHelper.Lerp(targetSpeed, initialSpeed, (float)(speedTransitionDelay / transitionSpeed));
+                particleSpeed = MathHelper.Lerp(targetSpeed, initialSpeed, (float)Math.Max(0, speedTransitionDelay / transitionSpeed));
 
                 // Live particles are rescaled by new/old speed, e.g. 2 to 3 gives a multiplier of
-                // 1.5. A previous speed of zero divides by zero here.
+                // 1.5. After a speed of zero there is nothing to rescale.
                 float dspd = (particleSpeed - spd) / spd;
-                float spdMult = dspd + 1;
+                float spdMult = spd == 0 ? 1 : dspd + 1;
                 for (int i = 0; i < numLive; i++)
                 {
                     liveList[i].Velocity *= spdMult;
@@ -149,15 +149,14 @@ namespace Redshift.model.stage
 
                 // goes from initial scale to target scale: goes from 0 to 1
                 float scl = particleScale;
-                particleScale = MathHelper.Lerp(targetScale, initialScale, (float)(scaleTransitionDelay / transitionSpeed));
+                particleScale = MathHelper.Lerp(targetScale, initialScale, (float)Math.Max(0, scaleTransitionDelay / transitionSpeed));
 
-                // The scale ratio multiplies Velocity, not Scale, so a scale change speeds up or
-                // slows down live particles but never resizes them.
+                // The scale ratio resizes live particles the same way.
                 float dscl = (particleScale - scl) / scl;
                 float sclMult = dscl + 1;
                 for (int i = 0; i < numLive; i++)
                 {
-                    liveList[i].Velocity *= sclMult;
+                    liveList[i].Scale *= sclMult;
                 }
             }
 
@@ -181,9 +180,10 @@ namespace Redshift.model.stage
                 p.Color = new Color(1f,1f,1f,0.5f-0.25f*rt);
                 p.Lifespan = 5.0;
                 p.IsAlive = true;
-                // spawnDelay is now zero or negative, and passing it lets the particle catch up
-                // for the part of the frame after its spawn time.
-                p.Update(ref spawnDelay);
+                // The time since this particle was due lets it catch up for the part of the frame
+                // after its spawn time.
+                double catchUp = spawnDelay + spawnRate;
+                p.Update(ref catchUp);
             }
 
             // update all the live instances

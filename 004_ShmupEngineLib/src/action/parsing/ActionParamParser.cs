@@ -175,6 +175,15 @@ namespace ShmupEngineLib.action.parsing
                     var op = CharToOperator(c);
                     var isLowPriority = IsLowPriority(op);
 
+                    // A minus with no operand before it negates what follows: it takes 0 as its left
+                    // operand and waits, so "2*-3" is 2*(0-3).
+                    if (op == Operator.Subtract && (i == 0 || IsOperator(text[i - 1])))
+                    {
+                        numbers.Push(new NumericParam(0));
+                        operators.Push(op);
+                        continue;
+                    }
+
                     // Pending operators are reduced before this one is pushed, except that a tight
                     // operator stops at a looser one on the stack; so in "2+3*4" the '+' waits.
                     while (operators.Count > 0)

@@ -65,6 +65,9 @@ namespace ShmupEngineLib.action.parsing
             string namePart = null;
 
             string[] lines = data.Split('\n');
+            // Comment lines after the final block don't close it; its last action line does.
+            int last = lines.Length - 1;
+            while (last > 0 && (lines[last].Trim().Length == 0 || lines[last].Trim().StartsWith("//"))) last--;
             for (int i = 0; i < lines.Length; i++)
             {
                 // trim out whitespace around line
@@ -86,7 +89,7 @@ namespace ShmupEngineLib.action.parsing
 
                 // The last line also closes the pending block, so the final block needs no
                 // trailing header.
-                if (lastChar == ':' || i == lines.Length - 1)
+                if (lastChar == ':' || i == last)
                 {
                     // Perform parsing of previous template
                     if (namePart != null)
@@ -154,6 +157,9 @@ namespace ShmupEngineLib.action.parsing
             string namePart = null;
 
             string[] lines = data.Split('\n');
+            // Comment lines after the final block don't close it; its last action line does.
+            int last = lines.Length - 1;
+            while (last > 0 && (lines[last].Trim().Length == 0 || lines[last].Trim().StartsWith("//"))) last--;
             for (int i = 0; i < lines.Length; i++)
             {
                 // trim out whitespace around line
@@ -172,7 +178,7 @@ namespace ShmupEngineLib.action.parsing
                 if (lastChar == ';')
                     actionPart.Append(line);
 
-                if (lastChar == ':' || i == lines.Length - 1)
+                if (lastChar == ':' || i == last)
                 {
                     // Perform parsing of previous template
                     if (namePart != null)

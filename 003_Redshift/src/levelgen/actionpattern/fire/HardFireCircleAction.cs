@@ -44,6 +44,8 @@ namespace Redshift.levelgen.actionpattern.fire
 			// With a delay, bullets are fired one per delay period, spread over several updates.
 			if (fireDelay > 0)
 			{
+				fireDelayElapsed += elapsed;
+
 				// Fires every bullet that is due in this frame, so a large elapsed can release
 				// several bullets at once.
 				while (fireDelayElapsed >= fireDelay)

@@ -82,9 +82,9 @@ namespace Redshift.levelgen.actionpattern.fire
 			else
 			{
 				var start = fireDirection - fireSpreadAngle/2;
-				// Example: 60° and 3 bullets gives 20° steps at -30, -10 and +10. The step is
-				// spread/n, so the last bullet falls short of +spread/2.
-				var delta = fireSpreadAngle/bulletsPerFire;
+				// Example: 60° and 3 bullets gives 30° steps at -30, 0 and +30, centred on the
+				// fire direction.
+				var delta = fireSpreadAngle/(bulletsPerFire - 1);
 
 				if (fireSpreadAngle > maxArcAngle)
 				{

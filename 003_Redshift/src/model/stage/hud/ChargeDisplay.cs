@@ -25,10 +25,10 @@ namespace Redshift.model.stage.hud
         /// </summary>
         private readonly Color barFillGlowColor = Color.Lerp(Color.Transparent, Color.White, barFillGlowDegree);
         /// <summary>
-        /// The alpha threshold is set midway between the glow level and full white; once the colour
-        /// passes it, the bar starts fading back out.
+        /// The alpha threshold is set midway between the fill level (15%) and the glow level; once
+        /// the colour passes it, the bar starts fading back out.
         /// </summary>
-        private readonly byte glowThreshold = Color.Lerp(Color.Transparent, Color.White, (barFillGlowDegree + (1.0f - barFillGlowDegree) / 2)).A;
+        private readonly byte glowThreshold = Color.Lerp(Color.Transparent, Color.White, (barFillGlowDegree + 0.15f) / 2).A;
 
         private readonly Color barFillColor = Color.Lerp(Color.Transparent, Color.White, 0.15f);
         private readonly Color normalColor = Color.Lerp(Color.Transparent, Color.White, 0.35f);

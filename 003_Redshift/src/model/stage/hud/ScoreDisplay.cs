@@ -78,7 +78,7 @@ namespace Redshift.model.stage.hud {
             for(int i = digits - 1; i >= 0; --i) {
                 // The modulus is digits (10) serving as the base; changing the digit count would
                 // also change the base.
-                int n = (int)Math.Floor(score / Math.Pow(10, i)) % digits;
+                int n = (int)(Math.Floor(score / Math.Pow(10, i)) % digits);
                 // Once the first nonzero digit is found from the left, it and every lower place
                 // use the normal color. Example: 502 shows seven faint zeros, then 5, 0, 2 bright.
                 if(n > 0) {

@@ -71,8 +71,7 @@ namespace Redshift.model.stage.hud
 		}
 
 		/// <summary>
-		/// Pushes the fade timers to their end values and clears both flags. holdDuration is not
-		/// reset here.
+		/// Pushes the fade and hold timers to their end values and clears both flags.
 		/// </summary>
 		public void Deactivate()
 		{
@@ -80,6 +79,7 @@ namespace Redshift.model.stage.hud
 			glow.Color = Color.Transparent;
 			fadeInDuration = fadeInMaxDuration;
 			fadeIn = false;
+			holdDuration = holdMaxDuration;
 			fadeOutDuration = fadeOutMaxDuration;
 			fadeOut = false;
 		}
