@@ -39,11 +39,9 @@ namespace Redshift.Tests
 
         private static int Bullets { get { return (int)GameRun.Field(ActorPool.Instance.EnemyBulletPool, "numLive"); } }
 
-        private sealed class Host : ShmupEngineLib.actor.Actor { }
-
         private static AAction Start(AAction action)
         {
-            action.Host = new Host();
+            action.Host = new ParserTests.ScriptedActor();
             action.Activate(0);
             return action;
         }

@@ -15,7 +15,7 @@ namespace Redshift.Tests
     /// </summary>
     public class ParserTests
     {
-        private sealed class ScriptedActor : Actor { }
+        internal sealed class ScriptedActor : Actor { }
 
         internal static ActionTemplateParser RedshiftParser()
         {
