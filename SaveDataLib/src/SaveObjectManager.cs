@@ -242,8 +242,6 @@ namespace SaveDataLib
                                 accessedSaveObject.InitFromByteArray(reader.ReadBytes((int)reader.BaseStream.Length));
                             }
                         }
-
-                        accessedSaveObject.LoadRequested = false;
                     }
                 }
 
