@@ -20,11 +20,9 @@ namespace TextReaderLib
             int arrayLength = input.ReadInt32();
             
             CompiledTextAsset arrayAsset = new CompiledTextAsset(input.ReadBytes(arrayLength));
-            Encoding utf16 = System.Text.Encoding.Unicode;
             // Bytes are decoded as little-endian UTF-16; an odd byte count leaves a trailing byte
             // that cannot form a whole character.
-            TextAsset loadedAsset = new TextAsset(utf16.GetString(arrayAsset.ByteArray, 0, arrayAsset.ByteArray.Length));
-            return loadedAsset;
+            return new TextAsset(Encoding.Unicode.GetString(arrayAsset.ByteArray, 0, arrayAsset.ByteArray.Length));
         }
     }
 }

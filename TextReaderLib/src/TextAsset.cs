@@ -12,7 +12,7 @@ namespace TextReaderLib
         private string data;
 
         /// <summary>
-        /// Gets in the stored text data.
+        /// Gets the stored text data.
         /// </summary>
         public string Data
         {
