@@ -8,7 +8,7 @@ namespace ShmupEngineLib.action.template
     /// </summary>
     public sealed class WaitActionTemplate : IActionTemplate
     {
-        #region Parts
+        #region Fields
         private readonly IActionParam duration;
         #endregion
 

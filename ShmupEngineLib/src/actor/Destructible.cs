@@ -3,26 +3,26 @@ using Microsoft.Xna.Framework;
 namespace ShmupEngineLib.actor
 {
     /// <summary>
-    /// Adds damage exchange and circle hit tests to Actor. dmg is the damage this object deals, and
-    /// dt is the health it has left.
+    /// Adds damage exchange and circle hit tests to Actor. damage is what this object deals, and
+    /// damageThreshold is the health it has left.
     /// </summary>
     public abstract class Destructible : Actor
     {
-        // Damage before dying
-        private double dmg;
         // Damage this object inflicts
-        private double dt;
+        private double damage;
+        // Damage before dying
+        private double damageThreshold;
         protected HitCircle[] hitCircles;
         
         public double Damage
         {
             set
             {
-                dmg = value;
+                damage = value;
             }
             get
             {
-                return dmg;
+                return damage;
             }
         }
 
@@ -30,11 +30,11 @@ namespace ShmupEngineLib.actor
         {
             set
             {
-                dt = value;
+                damageThreshold = value;
             }
             get
             {
-                return dt;
+                return damageThreshold;
             }
         }
 
@@ -56,22 +56,22 @@ namespace ShmupEngineLib.actor
                     {
                         // Damage is applied both ways. Both objects can die from the same hit, and
                         // a zero-damage hit triggers no DamageEffect.
-                        dt -= other.dmg;
-                        if (dt <= 0)
+                        damageThreshold -= other.damage;
+                        if (damageThreshold <= 0)
                         {
 
                             DeathEffect();
                         }
-                        else if (other.dmg > 0)
+                        else if (other.damage > 0)
                         {
                             DamageEffect();
                         }
-                        other.dt -= dmg;
-                        if (other.dt <= 0)
+                        other.damageThreshold -= damage;
+                        if (other.damageThreshold <= 0)
                         {
                             other.DeathEffect();
                         }
-                        else if (dmg > 0)
+                        else if (damage > 0)
                         {
                             other.DamageEffect();
                         }

@@ -13,7 +13,7 @@ namespace ShmupEngineLib.action.parsing
     /// </summary>
     public sealed class ActionTemplateParser
     {
-        #region Parts
+        #region Fields
         /// <summary>
         /// Rebuilt on every Parse call; TemplateReference instances look names up here when
         /// instantiated, so they resolve against the most recent parse.
@@ -326,9 +326,8 @@ namespace ShmupEngineLib.action.parsing
                             paramAssignments[i].Param.EvaluateNamedParam(namedParamAssignments));
                 }
                 IActionTemplate template = parser.namedTemplates[name].Template;
-                
-                AAction instance = template.GetInstance(assignments);
-                return instance;
+
+                return template.GetInstance(assignments);
             }
 
             #endregion

@@ -23,9 +23,9 @@ namespace ShmupEngineLib.action.parsing
 		/// </summary>
 		public IActionTemplate Parse (ActionTemplateParser parser, params string[] vars)
 		{
-			IActionParam xParam = ActionParamParser.Instance.GetNumberFromText(vars[0]);
-			IActionParam yParam = ActionParamParser.Instance.GetNumberFromText(vars[1]);
-			return new RotateToActionTemplate(xParam, yParam);
+			IActionParam targetDirectionParam = ActionParamParser.Instance.GetNumberFromText(vars[0]);
+			IActionParam durationParam = ActionParamParser.Instance.GetNumberFromText(vars[1]);
+			return new RotateToActionTemplate(targetDirectionParam, durationParam);
 		}
 		
 		#endregion

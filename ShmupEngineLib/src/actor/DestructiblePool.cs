@@ -69,7 +69,7 @@ namespace ShmupEngineLib.actor
         /// <summary>
         /// Hit tests this object pool against another destructible object. Recommended for single objects.
         /// </summary>
-        /// <param name="target">The destructible object to dit test against.</param>
+        /// <param name="target">The destructible object to hit test against.</param>
         public void HitTestSingle(Destructible target)
         {
             // Only the first live object that hits counts; each call hits the target at most once.

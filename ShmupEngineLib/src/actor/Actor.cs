@@ -97,14 +97,9 @@ namespace ShmupEngineLib.actor
 				scale = value;
                 float width = sourceRect.Width;
                 float height = sourceRect.Height;
-                float widthSquared = width * width;
-                float heightSquared = height * height;
-                float widthHeightSum = widthSquared + heightSquared;
-                double widthHeightLength = Math.Sqrt(widthHeightSum);
                 // Half of the sprite diagonal times the scale gives the radius that covers any
                 // rotation. For example, a 30x40 sprite at scale 2 gives a radius of 50.
-                double drawLength = widthHeightLength * 0.5 * scale;
-                this.drawRadius = (int) Math.Ceiling(drawLength);
+                this.drawRadius = (int) Math.Ceiling(Math.Sqrt(width * width + height * height) * 0.5 * scale);
                 // The width and height are used as maximum coordinates rather than as rectangle
                 // sizes; IsOutOfBounds relies on this.
                 screenDrawBounds = new Rectangle(-drawRadius, -drawRadius,
@@ -153,16 +148,11 @@ namespace ShmupEngineLib.actor
             this.scale = ModelSettings.Instance.Scale;
             float width = sourceRect.Width;
             float height = sourceRect.Height;
-            float widthSquared = width * width;
-            float heightSquared = height * height;
-            float widthHeightSum = widthSquared + heightSquared;
-            double widthHeightLength = Math.Sqrt(widthHeightSum);
-            double drawLength = widthHeightLength * 0.5 * scale;
-            this.drawRadius = (int) Math.Ceiling(drawLength);
-            Rectangle temp = ModelSettings.Instance.ScreenBounds;
+            this.drawRadius = (int) Math.Ceiling(Math.Sqrt(width * width + height * height) * 0.5 * scale);
+            Rectangle screenBounds = ModelSettings.Instance.ScreenBounds;
             screenDrawBounds = new Rectangle(-drawRadius, -drawRadius,
-                temp.Width + drawRadius,
-                temp.Height + drawRadius);
+                screenBounds.Width + drawRadius,
+                screenBounds.Height + drawRadius);
 		}
 		#endregion
 		

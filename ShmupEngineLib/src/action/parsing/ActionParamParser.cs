@@ -94,10 +94,9 @@ namespace ShmupEngineLib.action.parsing
         }
 
         /// <summary>
-        /// True for *, /, % and ^, which bind tighter than + and -; despite the name these are the
-        /// higher-precedence operators.
+        /// True for *, /, % and ^, which bind tighter than + and -.
         /// </summary>
-        private bool IsLowPriority(Operator op)
+        private bool IsHighPriority(Operator op)
         {
             return op.Equals(Operator.Multiply)
                    || op.Equals(Operator.Divide)
@@ -173,7 +172,7 @@ namespace ShmupEngineLib.action.parsing
                     }
 
                     var op = CharToOperator(c);
-                    var isLowPriority = IsLowPriority(op);
+                    var isHighPriority = IsHighPriority(op);
 
                     // A minus with no operand before it negates what follows: it takes 0 as its left
                     // operand and waits, so "2*-3" is 2*(0-3).
@@ -190,7 +189,7 @@ namespace ShmupEngineLib.action.parsing
                     {
                         // Operators of equal precedence reduce left to right, so "8-2-1" gives 5;
                         // '^' therefore also groups from the left.
-                        if (isLowPriority && !IsLowPriority(operators.Peek()))
+                        if (isHighPriority && !IsHighPriority(operators.Peek()))
                         {
                             break;
                         }

@@ -8,13 +8,13 @@ namespace ShmupEngineLib.pooling
     public class GameObjectPool<GameObjectType> : IGameObjectPool<GameObjectType> where GameObjectType : IGameObject, new()
     {
         /// <summary>
-        /// Keeps track of live machines.
+        /// Keeps track of live objects.
         /// Constant size.
         /// </summary>
         protected GameObjectType[] liveList;
         
         /// <summary>
-        /// Keeps track of unused machines.
+        /// Keeps track of unused objects.
         /// Constant size.
         /// </summary>
         protected GameObjectType[] deadList;

@@ -15,7 +15,7 @@ namespace ShmupEngineLib.action.parameters
             throw new NotSupportedException();
         }
 
-        #region Parts
+        #region Fields
         /// <summary>
         /// Static so that instances created close together do not share a seed.
         /// </summary>

@@ -7,7 +7,7 @@ namespace ShmupEngineLib.action.parsing
     /// </summary>
     public sealed class StringParser
     {
-        #region Parts
+        #region Fields
         private readonly string originalString;
         private string parseString;
         #endregion

@@ -9,7 +9,7 @@ namespace ShmupEngineLib.action.parameters
     /// </summary>
     public sealed class VelocityParam : IActionParam
     {
-        #region Parts
+        #region Fields
         private double hostVelocity;
         #endregion
 

@@ -15,8 +15,7 @@ namespace ShmupEngineLib.action.parsing
             // The first argument is the wait interval; any further arguments are ignored, and an
             // empty argument list throws an index exception.
             IActionParam interval = ActionParamParser.Instance.GetNumberFromText(vars[0]);
-            WaitActionTemplate template = new WaitActionTemplate(interval);
-            return template;
+            return new WaitActionTemplate(interval);
         }
     }
 }

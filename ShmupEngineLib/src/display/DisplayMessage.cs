@@ -13,7 +13,7 @@ namespace ShmupEngineLib.display
     /// </summary>
     public class DisplayMessage : IDrawableObject, IGameObject
     {
-        #region Parts
+        #region Fields
         protected const float textScale = 1.3f;
         protected const float padding = 25f;
 

@@ -11,7 +11,7 @@ namespace ShmupEngineLib.action
     /// </summary>
     public sealed class RepeatAction : AAction
     {
-        #region Parts
+        #region Fields
         private IActionParam repeatCountParam;
 
         private int repeatCount;

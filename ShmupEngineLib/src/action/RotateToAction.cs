@@ -9,7 +9,7 @@ namespace ShmupEngineLib.action
     /// </summary>
     public sealed class RotateToAction : AAction
     {
-        #region Parts
+        #region Fields
         private IActionParam targetRotationParam;
 
         private IActionParam durationParam;

@@ -33,7 +33,7 @@ namespace ShmupEngineLib.action
             }
         }
 
-        #region Parts
+        #region Pools
         private GameObjectPool<ActionSequence> sequencePool;
         public GameObjectPool<ActionSequence> SequencePool
         {

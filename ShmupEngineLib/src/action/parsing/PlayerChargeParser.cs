@@ -5,7 +5,7 @@ using ShmupEngineLib.action.template;
 namespace ShmupEngineLib.action.parsing
 {
     /// <summary>
-    /// Handles pCharge(pattern, radius). Both arguments are required.
+    /// Handles pCharge(amount, duration). Both arguments are required.
     /// </summary>
     public sealed class PlayerChargeParser : ITemplateParser
     {
@@ -16,10 +16,10 @@ namespace ShmupEngineLib.action.parsing
 
         public IActionTemplate Parse(ActionTemplateParser parser, params string[] vars)
         {
-            IActionParam pattern = ActionParamParser.Instance.GetNumberFromText(vars[0]);
-            IActionParam radius = ActionParamParser.Instance.GetNumberFromText(vars[1]);
+            IActionParam chargeAmount = ActionParamParser.Instance.GetNumberFromText(vars[0]);
+            IActionParam duration = ActionParamParser.Instance.GetNumberFromText(vars[1]);
 
-            return new PlayerChargeActionTemplate(pattern,radius);
+            return new PlayerChargeActionTemplate(chargeAmount,duration);
         }
     }
 }

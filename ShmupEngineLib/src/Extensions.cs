@@ -21,10 +21,7 @@ namespace ShmupEngineLib
         /// </summary>
         public static float AngleTo(this Vector2 origin, Vector2 target)
         {
-            float ySide = origin.Y - target.Y;
-            float xSide = origin.X - target.X;
-            float tanTheta = ySide / xSide;
-            double result = Math.Atan(tanTheta);
+            double result = Math.Atan((origin.Y - target.Y) / (origin.X - target.X));
             // Atan covers only half of the circle, so the result is shifted by pi when the target
             // lies to the left.
             if (origin.X >= target.X)

@@ -13,10 +13,10 @@ namespace ShmupEngineLib.action.parsing
 
         public template.IActionTemplate Parse(ActionTemplateParser parser, params string[] vars)
         {
-            var params1 = ActionParamParser.Instance.GetStringFromText(vars[0]);
-            var params2 = ActionParamParser.Instance.GetNumberFromText(vars[1]);
+            var messageParam = ActionParamParser.Instance.GetStringFromText(vars[0]);
+            var durationParam = ActionParamParser.Instance.GetNumberFromText(vars[1]);
 
-            return new template.DisplayMessageActionTemplate(params1, params2);
+            return new template.DisplayMessageActionTemplate(messageParam, durationParam);
         }
     }
 }
