@@ -31,8 +31,8 @@ namespace Redshift.actor
 		const double maxDeathExplosionParticleDelay = 1.0 / 60.0;
 		const double maxDeathExplosionSoundDelay = 0.2;
 
-		private readonly double maxDT;
-		private double lastDT;
+		private readonly double maxDamageThreshold;
+		private double lastDamageThreshold;
 
 		private int stage;
 		private readonly IActionTemplate[] actionTemplates;
@@ -65,7 +65,7 @@ namespace Redshift.actor
 		{
 			get
 			{
-				return maxDT;
+				return maxDamageThreshold;
 			}
 		}
 
@@ -106,7 +106,7 @@ namespace Redshift.actor
 
 			// The same life value seeds the current threshold, the last seen threshold used for
 			// damage scoring, and the per-stage maximum.
-			DamageThreshold = lastDT = maxDT = life;
+			DamageThreshold = lastDamageThreshold = maxDamageThreshold = life;
 			this.score = score;
 			// Half of the starting score goes to damage across a stage and half to the final
 			// death. For example, 1000 gives 500 for each.
@@ -323,10 +323,11 @@ namespace Redshift.actor
 
 		protected override void DamageEffect()
 		{
-			// Health lost since the last hit, as a fraction of a full stage. For example, maxDT
-			// 200 and a drop from 200 to 150 gives 0.25, which is 25% of damageBonusScore.
-			double healthLost = (lastDT - DamageThreshold) / maxDT;
-			lastDT = DamageThreshold;
+			// Health lost since the last hit, as a fraction of a full stage. For example, a
+			// maxDamageThreshold of 200 and a drop from 200 to 150 gives 0.25, which is 25% of
+			// damageBonusScore.
+			double healthLost = (lastDamageThreshold - DamageThreshold) / maxDamageThreshold;
+			lastDamageThreshold = DamageThreshold;
 			long damagePlayerScore = (long)Math.Floor(healthLost * damageBonusScore);
 			score -= damagePlayerScore;
 			ModelSettings.Instance.PlayerScore += damagePlayerScore;
@@ -350,7 +351,7 @@ namespace Redshift.actor
 
 				Action = actionTemplates[stage].GetInstance(new NamedParamAssignment[0]);
 
-				DamageThreshold = maxDT;
+				DamageThreshold = maxDamageThreshold;
 				score = damageBonusScore;
 			}
 			else

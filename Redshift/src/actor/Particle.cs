@@ -42,27 +42,27 @@ namespace Redshift.actor {
                 base.IsAlive = false;
             }
 
-            float trueModifier = base.Velocity;
+            float trueVelocity = base.Velocity;
             // Speed is scaled by size relative to the model scale for a single update, then
             // restored so the stored value never compounds.
-            base.Velocity = trueModifier * base.Scale / ModelSettings.Instance.Scale;
+            base.Velocity = trueVelocity * base.Scale / ModelSettings.Instance.Scale;
 
-            double currentTime = base.Update(ref elapsed);
+            double result = base.Update(ref elapsed);
 
-            base.Velocity = trueModifier;
+            base.Velocity = trueVelocity;
 
-            return currentTime;
+            return result;
 
         }
 
         public override void Draw(SpriteBatch batch) {
             
             // Draw, passing in the overridden draw direction
-            float initialDrawDirection = base.Direction;
+            float trueDirection = base.Direction;
             // Rotation is swapped only for drawing; movement still uses the real direction.
             base.Direction = drawDirection;
             base.Draw(batch);
-            base.Direction = initialDrawDirection;
+            base.Direction = trueDirection;
 
         }
 

@@ -57,7 +57,7 @@ namespace Redshift.assets
         /// </summary>
         public void LoadSpriteBounds( string boundsInfo )
         {
-            var xmlBounds = new Dictionary<string, Rectangle>();
+            var namedBounds = new Dictionary<string, Rectangle>();
             var charSeparators = new[] { ' ', '\n' };
             string[] substring = boundsInfo.Split( charSeparators );
             int word = 0;
@@ -78,18 +78,18 @@ namespace Redshift.assets
                 if ( word > 5 )
                 {
                     word = 0;
-                    xmlBounds.Add( name, new Rectangle( x, y, w, h ) );
+                    namedBounds.Add( name, new Rectangle( x, y, w, h ) );
                 }
             }
 
-            // The table covers SpriteID values 0 to 43, so it must match the enum's size.
-            int enumLength = 44;
+            // The table covers every SpriteID below NumIDs.
+            int enumLength = (int)SpriteID.NumIDs;
 
             sourceRects = new Rectangle[enumLength];
             for ( int i = 0; i < enumLength; i++ )
             {
                 SpriteID spriteID = (SpriteID)i;
-                sourceRects[i] = xmlBounds[((System.Object)spriteID).ToString()];
+                sourceRects[i] = namedBounds[spriteID.ToString()];
             }
 
         }
@@ -100,7 +100,7 @@ namespace Redshift.assets
         /// </summary>
         public void LoadHitCircles( string hitCircleInfo )
         {
-            Dictionary<string, LinkedList<HitCircle>> xmlHitCircles = new Dictionary<string, LinkedList<HitCircle>>();
+            Dictionary<string, LinkedList<HitCircle>> namedHitCircles = new Dictionary<string, LinkedList<HitCircle>>();
             var charSeparators = new[] { ' ', '\n' };
             string[] substring = hitCircleInfo.Split( charSeparators );
             int wordNum = 0;
@@ -120,23 +120,23 @@ namespace Redshift.assets
                 if ( wordNum > 4 )
                 {
                     wordNum = 0;
-                    if ( !xmlHitCircles.ContainsKey(name) )
+                    if ( !namedHitCircles.ContainsKey(name) )
                     {
-                        xmlHitCircles.Add( name, new LinkedList<HitCircle>() );
+                        namedHitCircles.Add( name, new LinkedList<HitCircle>() );
                     }
-                    xmlHitCircles[name].AddLast( new HitCircle( x, y, r ) );
+                    namedHitCircles[name].AddLast( new HitCircle( x, y, r ) );
                 }
             }
 
-            int enumLength = 44;
+            int enumLength = (int)SpriteID.NumIDs;
             hitCircles = new HitCircle[enumLength][];
             for ( int i = 0; i < enumLength; i++ )
             {
-                name = ((System.Object)(SpriteID)i).ToString();
+                name = ((SpriteID)i).ToString();
                 // Sprites without circles keep a null entry in the table.
-                if ( xmlHitCircles.ContainsKey( name ) )
+                if ( namedHitCircles.ContainsKey( name ) )
                 {
-                    hitCircles[i] = xmlHitCircles[name].ToArray();
+                    hitCircles[i] = namedHitCircles[name].ToArray();
                 }
             }
         }
@@ -146,10 +146,10 @@ namespace Redshift.assets
         /// </summary>
         public SpriteID StringToSpriteID( string spriteIDString )
         {
-            int enumLength = 44;
+            int enumLength = (int)SpriteID.NumIDs;
             for ( int i = 0; i < enumLength; ++i )
             {
-                if ( spriteIDString == ((System.Object)(SpriteID)i).ToString() )
+                if ( spriteIDString == ((SpriteID)i).ToString() )
                 {
                     return (SpriteID)i;
                 }

@@ -161,7 +161,7 @@ namespace Redshift.levelgen {
         }
 
         private float CurveFloatInRange(float min, float max, double dangerLevel) {
-            return((float)CurveDoubleInRange((double)min, (double)max, dangerLevel));
+            return((float)CurveDoubleInRange(min, max, dangerLevel));
         }
 
         /// <summary>
@@ -169,11 +169,11 @@ namespace Redshift.levelgen {
         /// danger 3500 the curve gives 7.5, which floors to 7.
         /// </summary>
         private int CurveIntInRange(int min, int max, double dangerLevel) {
-            return((int)Math.Floor(CurveDoubleInRange((double)min, (double)max, dangerLevel)));
+            return((int)Math.Floor(CurveDoubleInRange(min, max, dangerLevel)));
         }
 
-        public IActionTemplate GenerateBulletTemplate(double tempMaxDangerLevel, float x, float y) {
-            dangerLevel = tempMaxDangerLevel;
+        public IActionTemplate GenerateBulletTemplate(double maxDangerLevel, float x, float y) {
+            dangerLevel = maxDangerLevel;
             stopAndGoDelay = null;
             // choose bullet from predefined set
             float radius = rnd.FloatInRange(250, 270) * ModelSettings.Instance.Scale;

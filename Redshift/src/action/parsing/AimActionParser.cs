@@ -13,12 +13,12 @@ namespace Redshift.action.parsing
         }
 
         /// <summary>
-        /// Expects at least one argument, the direction text; an empty vars array throws.
+        /// Expects at least one argument, the duration; an empty vars array throws.
         /// </summary>
         public IActionTemplate Parse(ActionTemplateParser parser, params string[] vars)
         {
-            IActionParam dirParam = ActionParamParser.Instance.GetNumberFromText(vars[0]);
-            return new AimActionTemplate(dirParam);
+            IActionParam durationParam = ActionParamParser.Instance.GetNumberFromText(vars[0]);
+            return new AimActionTemplate(durationParam);
         }
     }
 }

@@ -14,20 +14,20 @@ namespace Redshift.action.parsing
 
         public IActionTemplate Parse(ActionTemplateParser parser, params string[] vars)
         {
-            // Arguments are positional: sprite, x, y, movement template, max health, danger,
-            // hitbox, kills, boss hp delay; fewer than nine values throws.
-            IActionParam spriteID = ActionParamParser.Instance.GetStringFromText(vars[0]);
-            IActionParam xParam = ActionParamParser.Instance.GetNumberFromText(vars[1]);
-            IActionParam yParam = ActionParamParser.Instance.GetNumberFromText(vars[2]);
-            IActionParam movementTemplateName = ActionParamParser.Instance.GetStringFromText(vars[3]);
-            IActionParam maxHealth = ActionParamParser.Instance.GetNumberFromText(vars[4]);
-            IActionParam dangerLevel = ActionParamParser.Instance.GetNumberFromText(vars[5]);
-            IActionParam hitbox = ActionParamParser.Instance.GetNumberFromText(vars[6]);
-            IActionParam kills = ActionParamParser.Instance.GetNumberFromText(vars[7]);
-            IActionParam bossHpDelay = ActionParamParser.Instance.GetNumberFromText(vars[8]);
+            // Arguments are positional: sprite, damage threshold, score, action, x, y, velocity,
+            // direction, spawn duration; fewer than nine values throws.
+            IActionParam spriteIDParam = ActionParamParser.Instance.GetStringFromText(vars[0]);
+            IActionParam damageThresholdParam = ActionParamParser.Instance.GetNumberFromText(vars[1]);
+            IActionParam scoreParam = ActionParamParser.Instance.GetNumberFromText(vars[2]);
+            IActionParam actionParam = ActionParamParser.Instance.GetStringFromText(vars[3]);
+            IActionParam xParam = ActionParamParser.Instance.GetNumberFromText(vars[4]);
+            IActionParam yParam = ActionParamParser.Instance.GetNumberFromText(vars[5]);
+            IActionParam velocityParam = ActionParamParser.Instance.GetNumberFromText(vars[6]);
+            IActionParam directionParam = ActionParamParser.Instance.GetNumberFromText(vars[7]);
+            IActionParam spawnDurationParam = ActionParamParser.Instance.GetNumberFromText(vars[8]);
 
-            return new SpawnActionTemplate(parser, spriteID, xParam, yParam,
-                movementTemplateName, maxHealth, dangerLevel, hitbox, kills, bossHpDelay);
+            return new SpawnActionTemplate(parser, spriteIDParam, damageThresholdParam, scoreParam,
+                actionParam, xParam, yParam, velocityParam, directionParam, spawnDurationParam);
         }
     }
 }

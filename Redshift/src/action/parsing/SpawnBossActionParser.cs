@@ -11,16 +11,16 @@ namespace Redshift.action.parsing
         public string ActionID { get { return "spawnBoss"; } }
 
         /// <summary>
-        /// Expects at least three values: boss id, fire delay and boss score. Fewer than three
+        /// Expects at least three values: boss sprite, damage threshold and score. Fewer than three
         /// throws an index error.
         /// </summary>
         public IActionTemplate Parse(ActionTemplateParser parser, params string[] vars)
         {
-            IActionParam bossParam = ActionParamParser.Instance.GetStringFromText(vars[0]);
-            IActionParam fireDelayParam = ActionParamParser.Instance.GetNumberFromText(vars[1]);
-            IActionParam bossScoreParam = ActionParamParser.Instance.GetNumberFromText(vars[2]);
+            IActionParam spriteIDParam = ActionParamParser.Instance.GetStringFromText(vars[0]);
+            IActionParam damageThresholdParam = ActionParamParser.Instance.GetNumberFromText(vars[1]);
+            IActionParam scoreParam = ActionParamParser.Instance.GetNumberFromText(vars[2]);
 
-            return new SpawnBossActionTemplate(bossParam, fireDelayParam, bossScoreParam);
+            return new SpawnBossActionTemplate(spriteIDParam, damageThresholdParam, scoreParam);
         }
     }
 }

@@ -29,9 +29,9 @@ namespace Redshift.action.template
 
 		public AAction GetInstance(params NamedParamAssignment[] namedParamAssignments)
 		{
-			var aa = new AimAction();
-			aa.Initialize(durationParam.EvaluateNamedParam(namedParamAssignments));
-			return aa;
+			var action = new AimAction();
+			action.Initialize(durationParam.EvaluateNamedParam(namedParamAssignments));
+			return action;
 		}
 
 		#endregion

@@ -35,18 +35,18 @@ namespace Redshift.levelgen.spawn
 		public EnemyUnit GetInstance()
 		{
 			// Reuses a pooled unit, so every field that varies between spawns must be reset here.
-			EnemyUnit tmp = ActorPool.Instance.EnemyUnitPool.GetUnused();
-			SpriteManager.Instance.SetDrawData(spriteID, tmp);
-			SpriteManager.Instance.SetHitCircles(spriteID, tmp);
+			EnemyUnit unit = ActorPool.Instance.EnemyUnitPool.GetUnused();
+			SpriteManager.Instance.SetDrawData(spriteID, unit);
+			SpriteManager.Instance.SetHitCircles(spriteID, unit);
 
-			tmp.DamageThreshold = damageThreshold;
+			unit.DamageThreshold = damageThreshold;
 			// For example, danger level 3 gives a score of 300.
-			tmp.Score = dangerLevel * 100;
-			tmp.Action = actionTemplate.GetInstance(new NamedParamAssignment[0]);
+			unit.Score = dangerLevel * 100;
+			unit.Action = actionTemplate.GetInstance(new NamedParamAssignment[0]);
 
-			tmp.spriteID = spriteID;
+			unit.spriteID = spriteID;
 
-			return tmp;
+			return unit;
 		}
 	}
 }
