@@ -52,7 +52,7 @@ namespace Redshift
         {
             // Window size decides the back-buffer width: wider than about 16:9 uses 1280,
             // otherwise 960, and the height is always 720.
-            float aspectRatio = (float)this.Window.ClientBounds.Width / (float)this.Window.ClientBounds.Height;
+            float aspectRatio = (float)this.Window.ClientBounds.Width / this.Window.ClientBounds.Height;
 
             if (aspectRatio > 1.7f)
                 graphics.PreferredBackBufferWidth = 1280;
@@ -115,10 +115,8 @@ namespace Redshift
 
             this.InitShmupEngineLib();
 
-            GameState gameState = GameState.Instance;
-
             // Every parser must be registered before this, or the level's actions will not parse.
-            gameState.LoadStages(new IActionTemplate[] { this.GetRedshiftParser().ParseString(Content.Load<TextAsset>("Levels\\level0").Data) });
+            GameState.Instance.LoadStages(new IActionTemplate[] { this.GetRedshiftParser().ParseString(Content.Load<TextAsset>("Levels\\level0").Data) });
         }
 
         #region action parsing

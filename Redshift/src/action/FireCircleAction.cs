@@ -71,7 +71,7 @@ namespace Redshift.action
             float fireDirectionMod = Math.Sign(fireClockwiseParam.EvaluateDouble());
             // For example, 8 bullets with a positive sign step by 2π/8, about 0.785 radians, per
             // shot.
-            fireDirectionIncrement = fireDirectionMod * ((float)Math.PI * 2) / (float)this.numBullets;
+            fireDirectionIncrement = fireDirectionMod * ((float)Math.PI * 2) / this.numBullets;
         }
 
         public override ActionStatus RunAction(ref double elapsed)

@@ -1,6 +1,4 @@
 using ShmupEngineLib.pooling;
-#region Using Statements
-#endregion
 namespace Redshift.action {
 /// <summary>
 /// Singleton holding one pool per pooled action type, so actions are reused instead of allocated

@@ -37,7 +37,7 @@ namespace Redshift.action
 
         public override ActionStatus RunAction(ref double elapsed)
         {
-            ((GameObjectPool<EnemyUnit>)ActorPool.Instance.EnemyUnitPool).Clean();
+            ActorPool.Instance.EnemyUnitPool.Clean();
             if (ActorPool.Instance.EnemyUnitPool.IsAllDead())
             {
                 inUse = false;

@@ -18,7 +18,7 @@ namespace Redshift.actor
         /// <summary>
         /// This is a quarter turn, the heading the spawn motion starts from.
         /// </summary>
-        private const float startDirection = 1.5707964f;
+        private const float startDirection = MathHelper.PiOver2;
         private const double maxFadeInDuration = 0.25;
         private const double spawnSafetyDuration = 0.3;
         #endregion

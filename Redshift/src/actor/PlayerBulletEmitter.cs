@@ -73,7 +73,7 @@ namespace Redshift.actor {
         private readonly AAction nullAction =
             NullActionTemplate.Instance.GetInstance();
         private void Fire() {
-            PlayerBullet bullet = (PlayerBullet)ActorPool.Instance.PlayerBulletPool.GetUnused();
+            PlayerBullet bullet = ActorPool.Instance.PlayerBulletPool.GetUnused();
             SpriteManager.Instance.SetDrawData(bulletSprite, bullet);
             SpriteManager.Instance.SetHitCircles(bulletSprite, bullet);
             bullet.Action = nullAction;

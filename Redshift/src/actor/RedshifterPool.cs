@@ -16,7 +16,7 @@ namespace Redshift.actor
 
         public override RedshifterType GetUnused()
         {
-            RedshifterType redshifter = (RedshifterType)base.GetUnused();
+            RedshifterType redshifter = base.GetUnused();
             // A reused sprite would otherwise carry over the trail from its earlier life.
             redshifter.ResetRedshiftBlur();
             return redshifter;
@@ -26,7 +26,7 @@ namespace Redshift.actor
         {
             // The blur level ramps by one per update, from 0 to 3, so trails fade in and out over
             // several frames.
-            if (elapsed < ModelSettings.Instance.StandardInterval && blurLevel < 3)
+            if (elapsed < ModelSettings.Instance.StandardInterval && blurLevel < Redshifter.maxBlurLevel)
             {
                 blurLevel++;
             }

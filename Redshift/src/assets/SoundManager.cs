@@ -90,9 +90,8 @@ namespace Redshift.assets
 		private SoundManager()
 		{
             soundCues = new LinkedList<Cue>();
-			// This is indexed by the numeric value of SoundID, so it must have at least as many
-			// slots as the largest SoundID value plus one, or PlaySound will throw.
-			playedThisFrame = new bool[22];
+			// One slot per SoundID, indexed by its numeric value.
+			playedThisFrame = new bool[(int)SoundID.COUNT];
 		}
 
 

@@ -36,14 +36,12 @@ namespace Redshift.levelgen {
             // Health comes out between 2550 and 2650. The last value rises linearly with the stage
             // and reaches 15000000 at stage 5000; MathHelper.Lerp does not clamp, so stages beyond
             // that keep rising past it.
-            var enemyBossUnit = new EnemyBossUnit(
+            return new EnemyBossUnit(
                 SpriteID.ENEMY_HUGE,
                 2500 + 500 * dangerDecrement,
                 MathHelper.Lerp(5000, 15000000, stageLevel / 5000f),
                 initialParams
             );
-
-            return enemyBossUnit;
         }
 
         #region Boss generation
@@ -232,9 +230,7 @@ namespace Redshift.levelgen {
             bpg.CrossingCircleLashChance = 0.1;
             bpg.ForceAim = true;
 
-            IActionTemplate result = bpg.GenerateBulletTemplate(dangerLevel, x, y);
-
-            return result;
+            return bpg.GenerateBulletTemplate(dangerLevel, x, y);
         }
         #endregion
 
@@ -301,14 +297,12 @@ namespace Redshift.levelgen {
 
             // This unit's danger counts half of the sub-barrage danger; the wide template counts a
             // fifth and the small one counts all of it.
-            var largeTemplate = new EnemyUnitTemplate(
+            return new EnemyUnitTemplate(
                 curvedDangerLevel / 2,
                 SpriteID.ENEMY_BIG,
                 largeEnemyHealth,
                 largePattern
             );
-
-            return largeTemplate;
         }
 
         private static EnemyUnitTemplate GenerateWideTemplate(int dangerLevel, int curvedDangerLevel) {
@@ -348,14 +342,12 @@ namespace Redshift.levelgen {
                         new WaitActionTemplate(new NumericParam(rnd.DoubleInRange(1.5, 2.0)))));
             }
 
-            var wideTemplate = new EnemyUnitTemplate(
+            return new EnemyUnitTemplate(
                 curvedDangerLevel / 5,
                 SpriteID.ENEMY_WIDE,
                 wideEnemyHealth,
                 widePattern
             );
-
-            return wideTemplate;
         }
 
         private static EnemyUnitTemplate GenerateSmallTemplate(int dangerLevel, int curvedDangerLevel) {
@@ -392,14 +384,12 @@ namespace Redshift.levelgen {
 
             IActionTemplate smallPattern = bpg.GenerateBulletTemplate(barrageDanger, 0, 0);
 
-            var smallTemplate = new EnemyUnitTemplate(
+            return new EnemyUnitTemplate(
                 curvedDangerLevel,
                 SpriteID.ENEMY_SMALL,
                 smallEnemyHealth,
                 smallPattern
             );
-
-            return smallTemplate;
         }
         #endregion
 
@@ -450,7 +440,7 @@ namespace Redshift.levelgen {
 
             // The wave budget grows with the number of templates. For example, 3 templates give
             // 1.5 times the stage danger.
-            int effectiveStageDanger = (int)Math.Round((double)stageDangerLevel * (subBarrageMaxCount / 2.0));
+            int effectiveStageDanger = (int)Math.Round(stageDangerLevel * (subBarrageMaxCount / 2.0));
 
             // Spawn ratios
             double smallRatio = 0.6, wideRatio = 0.3, largeRatio = 0.1;
