@@ -145,14 +145,8 @@ namespace ShmupEngineLib.actor
 			this.sourceRect = sourceRect;
             orig.X = sourceRect.Center.X - sourceRect.Location.X;
             orig.Y = sourceRect.Center.Y - sourceRect.Location.Y;
-            this.scale = ModelSettings.Instance.Scale;
-            float width = sourceRect.Width;
-            float height = sourceRect.Height;
-            this.drawRadius = (int) Math.Ceiling(Math.Sqrt(width * width + height * height) * 0.5 * scale);
-            Rectangle screenBounds = ModelSettings.Instance.ScreenBounds;
-            screenDrawBounds = new Rectangle(-drawRadius, -drawRadius,
-                screenBounds.Width + drawRadius,
-                screenBounds.Height + drawRadius);
+            // The Scale setter sizes the draw radius and bounds for the new source rectangle.
+            this.Scale = ModelSettings.Instance.Scale;
 		}
 		#endregion
 		
