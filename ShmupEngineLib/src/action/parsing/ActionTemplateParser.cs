@@ -66,8 +66,7 @@ namespace ShmupEngineLib.action.parsing
 
             string[] lines = data.Split('\n');
             // Comment lines after the final block don't close it; its last action line does.
-            int last = lines.Length - 1;
-            while (last > 0 && (lines[last].Trim().Length == 0 || lines[last].Trim().StartsWith("//"))) last--;
+            int last = LastContentLine(lines);
             for (int i = 0; i < lines.Length; i++)
             {
                 // trim out whitespace around line
@@ -158,8 +157,7 @@ namespace ShmupEngineLib.action.parsing
 
             string[] lines = data.Split('\n');
             // Comment lines after the final block don't close it; its last action line does.
-            int last = lines.Length - 1;
-            while (last > 0 && (lines[last].Trim().Length == 0 || lines[last].Trim().StartsWith("//"))) last--;
+            int last = LastContentLine(lines);
             for (int i = 0; i < lines.Length; i++)
             {
                 // trim out whitespace around line
@@ -275,6 +273,16 @@ namespace ShmupEngineLib.action.parsing
             // Resolution is deferred, so a block may call another block defined later in the same
             // script.
             return new TemplateReference(this, actionType, namedParams);
+        }
+
+        /// <summary>
+        /// The index of the last line that is neither blank nor a comment.
+        /// </summary>
+        private static int LastContentLine(string[] lines)
+        {
+            int last = lines.Length - 1;
+            while (last > 0 && (lines[last].Trim().Length == 0 || lines[last].Trim().StartsWith("//"))) last--;
+            return last;
         }
 
         private ActionSequenceTemplate parseSequence(string[] parts, int startPos)
